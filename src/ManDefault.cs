@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base weapon behaviour unchanged; only its serialized settings differ.
+/// </summary>
+public class ManDefault : ManWeaponData
+{
+}

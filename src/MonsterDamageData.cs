@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MonsterDamageData
+{
+    public GameObject attacker;
+    public float damage;
+}
