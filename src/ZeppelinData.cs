@@ -10,7 +10,7 @@ public class ZeppelinData
 {
     public GameObject body, engines, leftRotor, rightRotor, turret, launcher;
     public List<GameObject> muzzleFlashes;
-    public float rotateSpeed, moveSpeed, aimSpeed;
+    public float rotateSpeed, moveSpeed, aimSpeed, idleToAimRange, aimToFireAngle;
     public float rof, currentRof, currentAngle;
     public float shake;
 

@@ -1,0 +1,204 @@
+// Stand-in for Unity's Mathf (engine not rebuilt): float math helpers with Unity's rules (clamped lerps, banker's rounding, angle wrapping, Perlin noise).
+using System;
+
+namespace UnityEngine
+{
+	public struct Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI * 2f / 360f;
+		public const float Rad2Deg = 1f / Deg2Rad;
+		public static readonly float Epsilon = float.Epsilon;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Acos(float f) { return (float)Math.Acos(f); }
+		public static float Atan(float f) { return (float)Math.Atan(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int aValue) { return Math.Abs(aValue); }
+		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+
+		public static float Min(float a, float b) { return a < b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
+
+		public static float Min(params float[] someValues)
+		{
+			if (someValues.Length == 0) { return 0f; }
+			float result = someValues[0];
+			for (int i = 1; i < someValues.Length; i++) { if (someValues[i] < result) { result = someValues[i]; } }
+			return result;
+		}
+
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
+		public static float Max(params float[] someValues)
+		{
+			if (someValues.Length == 0) { return 0f; }
+			float result = someValues[0];
+			for (int i = 1; i < someValues.Length; i++) { if (someValues[i] > result) { result = someValues[i]; } }
+			return result;
+		}
+
+		// Math.Round rounds halves to the even neighbour, as Unity's Mathf.Round does.
+		public static float Round(float f) { return (float)Math.Round(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
+		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+		public static float Clamp(float aValue, float aMin, float aMax)
+		{
+			if (aValue < aMin) { return aMin; }
+			if (aValue > aMax) { return aMax; }
+			return aValue;
+		}
+
+		public static int Clamp(int aValue, int aMin, int aMax)
+		{
+			if (aValue < aMin) { return aMin; }
+			if (aValue > aMax) { return aMax; }
+			return aValue;
+		}
+
+		public static float Clamp01(float aValue) { return Clamp(aValue, 0f, 1f); }
+
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+		public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+
+		// Lerp along the shorter way round the circle (degrees).
+		public static float LerpAngle(float a, float b, float t)
+		{
+			float delta = Repeat(b - a, 360f);
+			if (delta > 180f) { delta -= 360f; }
+			return a + delta * Clamp01(t);
+		}
+
+		public static float InverseLerp(float a, float b, float aValue)
+		{
+			if (a == b) { return 0f; }
+			return Clamp01((aValue - a) / (b - a));
+		}
+
+		public static float MoveTowards(float aCurrent, float aTarget, float aMaxDelta)
+		{
+			if (Math.Abs(aTarget - aCurrent) <= aMaxDelta) { return aTarget; }
+			return aCurrent + Sign(aTarget - aCurrent) * aMaxDelta;
+		}
+
+		// Shortest signed difference from aCurrent to aTarget, in -180..180 degrees.
+		public static float DeltaAngle(float aCurrent, float aTarget)
+		{
+			float delta = Repeat(aTarget - aCurrent, 360f);
+			if (delta > 180f) { delta -= 360f; }
+			return delta;
+		}
+
+		public static float Repeat(float t, float aLength) { return Clamp(t - (float)Math.Floor(t / aLength) * aLength, 0f, aLength); }
+
+		public static float PingPong(float t, float aLength)
+		{
+			t = Repeat(t, aLength * 2f);
+			return aLength - Math.Abs(t - aLength);
+		}
+
+		public static bool Approximately(float a, float b)
+		{
+			return Math.Abs(b - a) < Math.Max(0.000001f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+		}
+
+		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime)
+		{
+			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, Infinity, Time.deltaTime);
+		}
+
+		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime, float aMaxSpeed)
+		{
+			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, aMaxSpeed, Time.deltaTime);
+		}
+
+		// Critically damped spring towards the target that never overshoots it.
+		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime, float aMaxSpeed, float aDeltaTime)
+		{
+			aSmoothTime = Math.Max(0.0001f, aSmoothTime);
+			float omega = 2f / aSmoothTime;
+			float step = omega * aDeltaTime;
+			float exp = 1f / (1f + step + 0.48f * step * step + 0.235f * step * step * step);
+			float maxChange = aMaxSpeed * aSmoothTime;
+			float change = Clamp(aCurrent - aTarget, -maxChange, maxChange);
+			float originalTarget = aTarget;
+			aTarget = aCurrent - change;
+			float temp = (aCurrentVelocity + omega * change) * aDeltaTime;
+			aCurrentVelocity = (aCurrentVelocity - omega * temp) * exp;
+			float output = aTarget + (change + temp) * exp;
+			if (originalTarget - aCurrent > 0f == output > originalTarget)
+			{
+				output = originalTarget;
+				aCurrentVelocity = 0f;
+			}
+			return output;
+		}
+
+		// Classic gradient (Perlin) noise on a repeating 256 grid, mapped to about 0..1 (0.5 at integer points).
+		public static float PerlinNoise(float x, float y)
+		{
+			int xi = (int)Math.Floor(x) & 255;
+			int yi = (int)Math.Floor(y) & 255;
+			float xf = x - (float)Math.Floor(x);
+			float yf = y - (float)Math.Floor(y);
+			float u = Fade(xf);
+			float v = Fade(yf);
+			int aa = perm[perm[xi] + yi];
+			int ab = perm[perm[xi] + yi + 1];
+			int ba = perm[perm[xi + 1] + yi];
+			int bb = perm[perm[xi + 1] + yi + 1];
+			float x1 = LerpUnclamped(Grad(aa, xf, yf), Grad(ba, xf - 1f, yf), u);
+			float x2 = LerpUnclamped(Grad(ab, xf, yf - 1f), Grad(bb, xf - 1f, yf - 1f), u);
+			float noise = LerpUnclamped(x1, x2, v);
+			return Clamp01((noise + 1f) * 0.5f);
+		}
+
+		private static float Fade(float t) { return t * t * t * (t * (t * 6f - 15f) + 10f); }
+
+		private static float Grad(int aHash, float x, float y)
+		{
+			switch (aHash & 7)
+			{
+				case 0: return x + y;
+				case 1: return -x + y;
+				case 2: return x - y;
+				case 3: return -x - y;
+				case 4: return x;
+				case 5: return -x;
+				case 6: return y;
+				default: return -y;
+			}
+		}
+
+		// A fixed permutation of 0..255 (made once from a seeded generator), doubled to avoid index wrapping.
+		private static readonly int[] perm = MakePermutation();
+
+		private static int[] MakePermutation()
+		{
+			System.Random random = new System.Random(1);
+			int[] p = new int[256];
+			for (int i = 0; i < 256; i++) { p[i] = i; }
+			for (int i = 255; i > 0; i--)
+			{
+				int j = random.Next(i + 1);
+				int swap = p[i];
+				p[i] = p[j];
+				p[j] = swap;
+			}
+			int[] doubled = new int[512];
+			for (int i = 0; i < 512; i++) { doubled[i] = p[i & 255]; }
+			return doubled;
+		}
+	}
+}
