@@ -100,6 +100,8 @@ namespace Rewired
 	}
 }
 
+// A namespace with no type does not reach a referencing assembly, so it holds one empty marker type.
 namespace Rewired.Integration.UnityUI
 {
+	public static class NamespaceMarker { }
 }
