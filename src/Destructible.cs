@@ -331,7 +331,7 @@ public class Destructible : MonoBehaviour
 
         // If the collider is missing, the method returns early and the object is neither removed
         // from the list nor destroyed.
-        if(MissionManager.missionData.type == GameData.Type.Challenge && MissionManager.missionData.allowPickups)
+        if(MissionManager.missionData.type != MissionData.Types.Monster && MissionManager.missionData.allowPickups)
         {
             Collider collider = gameObject.GetComponent<Collider>();
             if (collider == null)

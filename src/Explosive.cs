@@ -233,6 +233,6 @@ public override void Destroy(bool anEffect, Vector3 anImpactNormal)
 
     // Removed from the unit list before being destroyed so the list holds no dead object.
     UnitManager.units.Remove(gameObject);
-    Destroy(gameObject);
+    UnityEngine.Object.Destroy(gameObject);
 }
 }

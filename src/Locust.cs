@@ -324,7 +324,7 @@ public class Locust : Minion
 			if( MissionManager.missionData.manScoreEnabled == true )
 			{
 				CharacterData data = CharacterManager.GetCharacter( lastDamagedBy );
-				if( data != null && ( int )data.type == ( int )CharacterManager.CharacterType.MAN )
+				if( data != null && ( int )data.type == ( int )CharacterManager.Types.Man )
 				{
 					MissionManager.AddScore( minionData.prefab, minionData.score, CharacterManager.GetCharacter( lastDamagedBy ) ); 
 				}

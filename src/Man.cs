@@ -552,7 +552,7 @@ public class Man : MonoBehaviour
             {
                 // In end-game mode the aim test and the place button plant a flag instead of
                 // adding units. A flag is planted only once.
-                canBuild = UnitManager.PlantFlag(rayCastHit, rayCastHit.normal, gameObject);
+                canBuild = UnitManager.PlantFlag(rayCastHit, rayCastHit.normal, gameObject, false);
             }
             if (controller.placeUnit)
             {
@@ -577,7 +577,7 @@ public class Man : MonoBehaviour
 
             if (hitResult)
             {
-                canBuild = UnitManager.AddUnitAllowed(rayCastHit, manInventory.currentItem, rayCastHit.normal, gameObject);
+                canBuild = UnitManager.AddUnitAllowed(rayCastHit, manInventory.currentItem, rayCastHit.normal, gameObject, false);
             }
 
             if (controller.placeUnit)

@@ -771,7 +771,7 @@ public static class MissionManager
 
 						unitSpawnData.lookAtDirection = dummy.rotation.eulerAngles;
 
-						UnitManager.AddUnit(unitNameParts[1], unitSpawnData);
+						UnitManager.AddUnit(unitNameParts[1], unitSpawnData, null);
 					}
                 }
 				

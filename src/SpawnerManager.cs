@@ -37,3 +37,76 @@ public class SpawnerData
     public Vector2 minMaxOffset = new Vector2(0, 0);
     public SpawnerManager.ROTATION rotation = SpawnerManager.ROTATION.GameObject;
 }
+
+/// <summary>
+/// Static home of the spawn points. Initialize must run before SpawnData objects are built, since
+/// they read spawnerHolder.
+/// </summary>
+public static class SpawnerManager
+{
+    public static GameObject spawnerHolder;
+
+    public enum TYPES
+    {
+        Man,
+        Monster,
+        Unit,
+        Civilian,
+        Minion,
+        Crate,
+        PickUp
+    }
+
+    /// <summary>
+    /// GameObject keeps the spawn object's rotation, Random turns to a random heading, Identity
+    /// faces along the world axes.
+    /// </summary>
+    public enum ROTATION
+    {
+        GameObject,
+        Random,
+        Identity
+    }
+
+    public static void Initialize()
+    {
+        GameObject holder = GameObject.Find("_Spawners");
+        if (holder == null) spawnerHolder = new GameObject("_Spawners");
+        else spawnerHolder = holder;
+    }
+
+    /// <summary>
+    /// Spawn data at an existing object: its position and rotation. Without an object the defaults
+    /// stay (the holder, its position, no rotation). A spawner also moves the spot by a random
+    /// offset on the ground plane, between minMaxOffset.x and minMaxOffset.y away, and applies its
+    /// rotation setting.
+    /// </summary>
+    public static SpawnData GetExistingSpawnData(SpawnerData aSpawnerData, GameObject aGameObject)
+    {
+        SpawnData spawnData = new SpawnData();
+        if (aGameObject != null)
+        {
+            spawnData.gameObject = aGameObject;
+            spawnData.position = aGameObject.transform.position;
+            spawnData.rotation = aGameObject.transform.rotation;
+        }
+
+        if (aSpawnerData != null)
+        {
+            Vector2 offset = Random.insideUnitCircle.normalized * Random.Range(aSpawnerData.minMaxOffset.x, aSpawnerData.minMaxOffset.y);
+            spawnData.offset = new Vector3(offset.x, 0, offset.y);
+            spawnData.position += spawnData.offset;
+
+            if (aSpawnerData.rotation == ROTATION.Random)
+            {
+                spawnData.rotation = Quaternion.Euler(0, Random.Range(0f, 360f), 0);
+            }
+            else if (aSpawnerData.rotation == ROTATION.Identity)
+            {
+                spawnData.rotation = Quaternion.identity;
+            }
+        }
+
+        return spawnData;
+    }
+}

@@ -584,6 +584,6 @@ public class Unit : MonoBehaviour
 			GameObject wreck = DestructionManager.AddDestruction(unit);
 		}
 		UnitManager.units.Remove(gameObject);
-		Destroy(gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 	}
 }

@@ -451,7 +451,7 @@ public class ViewportPanel : MonoBehaviour
             // Attacks with no matching child are skipped.
             if(levelAttackTransform == null){continue;}
 
-            if(levelAttack.state == LevelAttackData.States.Used)
+            if(levelAttack.state == LevelAttackData.States.Deactivated)
             {
                 levelAttackTransform.gameObject.SetActive(false);
             }
