@@ -71,6 +71,11 @@ public static class GameHost
 
 	private static string FindDataFolder()
 	{
+		string folder = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+		if (!string.IsNullOrEmpty(folder))
+		{
+			return folder;
+		}
 		for (DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory); directory != null; directory = directory.Parent)
 		{
 			if (File.Exists(Path.Combine(directory.FullName, "data", "Globals.json")) || Directory.Exists(Path.Combine(directory.FullName, "data", "Resources")))
