@@ -94,16 +94,23 @@ public class InterfaceScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drives the managers that have no object of their own, once a frame. Debug and cheat keys
-	/// only work in debug mode.
+	/// Drives the managers that have no object of their own, once a frame. The debug overlay, its
+	/// frame counter and the cheat keys only work in debug mode (GameSettings.cheats: "most will not
+	/// work without debug mode"). The cheat text typed on the menu is read in every mode: it is how
+	/// cheats are turned on where the developer settings are hidden.
 	/// </summary>
 	void Update()
 	{
 		Scripts.inputManager.Update();
 		if (Data.debug)
 		{
+			FPSCounter.Update();
 			Scripts.debugManager.Update();
 			Scripts.cheatManager.Update();
+		}
+		else if (menuPanel.activeSelf)
+		{
+			Scripts.cheatManager.CheckForTypingCheats();
 		}
 
 		// A controller moves the selection, the mouse the hover.
@@ -236,6 +243,11 @@ public class InterfaceScript : MonoBehaviour
 				// An abandoned mission gives back what the player had when it started.
 				MissionManager.RefundInventory();
 				LoadScene("Level");
+				break;
+
+			case "PauseQuitButton":
+				MissionManager.RefundInventory();
+				LoadScene("Menu");
 				break;
 
 			case "ResultsContinueButton":

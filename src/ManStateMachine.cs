@@ -374,12 +374,14 @@ public class ManStateMachine
 				animationCounter -= deltaTime;
 
 				// EndMission and Play run every frame until the state changes elsewhere, because
-				// VICTORY is never left here.
+				// VICTORY is never left here; after the first call EndMission returns at once. The
+				// cutscene is over, so the mission ends without another one (false), as the
+				// monster's victory does.
 				if (animationCounter <= 0.0f)
 				{
 					man.manEndGameActive = false;
 
-					MissionManager.EndMission(MissionManager.missionResult);
+					MissionManager.EndMission(MissionManager.missionResult, false);
 					animator.Play("ManIdle_Animation");
 				}
 				break;
@@ -401,7 +403,10 @@ public class ManStateMachine
 				animationCounter = (animator[currentAnimation].length - 0.1f) * 2.0f;
 				animator.CrossFade(currentAnimation, 0.1f);
 
+				// The blink of the last hit is cut short, so its end, which turns the hit's god mode
+				// off, is done here; otherwise the respawned man could never be hurt again.
 				blinking = false;
+				manData.godMode = false;
 				bip.SetActive(true);
 
 				man.Die();
@@ -429,7 +434,9 @@ public class ManStateMachine
 			case State.RESPAWN:
 				state = State.IDLE;
 				animator.Play("ManWalk_Animation");
-				man.Respawn();
+				// A respawn after a death revives and heals; the plain Respawn (leaving the world)
+				// would leave the man dead.
+				man.Respawn(true);
 
 				break;
 			case State.DEATH:

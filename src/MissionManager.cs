@@ -1269,12 +1269,16 @@ public static class MissionManager
 						ProfileManager.SaveUserProfile();
 						Scripts.interfaceScript.StartResults();
 						break;
+					// A split-screen match ends in the results whoever lost: they count the
+					// match for the other side and offer the next one.
 					case "DefeatMan":
-						Scripts.interfaceScript.StartGameOver();
+						if (GameData.localMultiplayer) Scripts.interfaceScript.StartResults();
+						else Scripts.interfaceScript.StartGameOver();
 						break;
 					case "DeathMan":
 					case "DeathMonster":
-						Scripts.interfaceScript.StartGameOver();
+						if (GameData.localMultiplayer) Scripts.interfaceScript.StartResults();
+						else Scripts.interfaceScript.StartGameOver();
 						break;
 					default:
 						Debug.LogWarning("[MissionManager] EndMission result not found! " + aResult);

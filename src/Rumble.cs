@@ -222,12 +222,14 @@ public static class Rumble
     /// </summary>
     public static void Explosion(Vector3 aPosition, float aRange, float anOriginalShake)
     {
-        RumbleData data = GetData("ExplosionMedium");
+        RumbleData data;
         float distance;
         float intensity;
 
         foreach (CharacterData characterData in CharacterManager.characters)
         {
+            // Each character's rumble is scaled from the unscaled settings.
+            data = GetData("ExplosionMedium");
             // Any character whose type is not Man is treated as a monster and read through
             // characterData.monster.
             if (characterData.type == CharacterData.TYPES.Man)
@@ -240,8 +242,6 @@ public static class Rumble
                     intensity = Mathf.Max(0f, 1f - distance / aRange);
                     if (intensity == 0) return;
 
-                    // The same data object is passed to Scale for every character in range within
-                    // one call.
                     data.Scale(intensity);
                     characterData.man.controller.Rumble(data);
                 }

@@ -167,7 +167,11 @@ public class SplitscreenSettings  {
             // Fixed repeats the chosen mission for every round, whether or not it is unlocked.
             tmpSplitScreenMissions.Fill(splitScreenMission, length);
         } else {
-            if (splitScreenMissionOrder == SplitScreenOrder.Random) {
+            // A single mission fills every round, as for units and monsters: the no-repeat rule
+            // below could never be met with one choice.
+            if (splitScreenMissionOrder == SplitScreenOrder.Random && loadedSplitScreenMissions.Count == 1) {
+                tmpSplitScreenMissions.Fill(loadedSplitScreenMissions[0], length);
+            } else if (splitScreenMissionOrder == SplitScreenOrder.Random) {
                 List<string> listForRandom = new List<string> (loadedSplitScreenMissions);
                 // Draws without replacement, refilling the pool once empty, and rejects a pick
                 // equal to the previous round so no mission plays twice in a row.
@@ -178,8 +182,6 @@ public class SplitscreenSettings  {
                 if (tmpSplitScreenMissions.Count != length) {
                     do {
                         missionName = listForRandom [UnityEngine.Random.Range (0, listForRandom.Count)];
-                        // With only one available mission this check never passes, so the loop
-                        // cannot finish when more than one round is asked for.
                         if (tmpSplitScreenMissions[tmpSplitScreenMissions.Count - 1] != missionName) {
                             tmpSplitScreenMissions.Add (missionName);
                             listForRandom.Remove (missionName);

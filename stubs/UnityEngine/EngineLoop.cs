@@ -18,7 +18,7 @@ namespace UnityEngine
 
 		public static void Frame() { Frame(1f / 60f); }
 
-		// One frame: time, input edges, Start, FixedUpdate, Update, coroutines and invokes, LateUpdate,
+		// One frame: time, input edges, Start, FixedUpdate, trigger messages, mouse events, Update, coroutines and invokes, LateUpdate,
 		// end-of-frame coroutines, then the destroys and the scene load that are due.
 		public static void Frame(float aDeltaTime)
 		{
@@ -31,6 +31,8 @@ namespace UnityEngine
 					script.SendMessageNow(MonoBehaviour.Message.Start);
 				}
 			Send(MonoBehaviour.Message.FixedUpdate);
+			Physics.SendTriggers();
+			SendMouseDown();
 			Send(MonoBehaviour.Message.Update);
 			RunCoroutines(false);
 			RunInvokes();
@@ -48,6 +50,20 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour script in scripts.ToArray())
 				if (script.HasMessage(aMessage) && script.isRunning) script.SendMessageNow(aMessage);
+		}
+
+		// Unity's mouse events (OnMouseDown only, the one the game uses): on a left press the scripts on the collider
+		// under the mouse, as the main camera sees it, get OnMouseDown before Update.
+		static void SendMouseDown()
+		{
+			Camera camera = Camera.main;
+			RaycastHit hit;
+			if (!Input.GetMouseButtonDown(0) || camera == null || !Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit)) return;
+			foreach (MonoBehaviour script in hit.collider.GetComponents<MonoBehaviour>())
+			{
+				System.Reflection.MethodInfo method = MonoBehaviour.FindMethod(script.GetType(), "OnMouseDown", 0);
+				if (method != null && script.isRunning) script.CallMethod(method, null);
+			}
 		}
 
 		static void RunCoroutines(bool anEndOfFrame)

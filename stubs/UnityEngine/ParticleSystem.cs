@@ -87,6 +87,8 @@ namespace UnityEngine
 		private float m_LastSync;
 		private bool m_Playing;
 		private bool m_Paused;
+		// Seen active since it was last inactive: a play-on-awake system starts when it turns active.
+		private bool m_Awake;
 		// A non-looping system has run its duration and emits no more; it keeps playing until its particles die.
 		private bool m_Ended;
 		private float m_PlayStart;
@@ -223,11 +225,16 @@ namespace UnityEngine
 			if (!gameObject.activeInHierarchy)
 			{
 				// An inactive system neither runs nor keeps particles.
-				m_Playing = m_Paused = m_Emitting = false;
+				m_Playing = m_Paused = m_Emitting = m_Awake = false;
 				ClearParticles();
 				return;
 			}
 			if (!m_Paused) { m_Clock += elapsed; }
+			if (!m_Awake)
+			{
+				m_Awake = true;
+				if (m_PlayOnAwake) { Begin(); }
+			}
 			if (m_Emitting) { m_EmitTo = m_Clock; }
 			if (m_Playing && !m_Ended && !m_Loop && m_Clock >= m_PlayStart + m_Duration)
 			{

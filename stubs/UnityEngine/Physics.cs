@@ -1,4 +1,4 @@
-// Stand-in for Unity's Physics (engine not rebuilt): no simulation; ray casts and overlap tests against the enabled colliders of active objects.
+// Stand-in for Unity's Physics (engine not rebuilt): no simulation; ray casts, overlap tests and trigger messages from the enabled colliders of active objects.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,6 +71,50 @@ namespace UnityEngine
 				}
 			}
 			return found;
+		}
+
+		// Trigger and collider pairs that overlapped at the last physics step.
+		private static HashSet<KeyValuePair<Collider, Collider>> sTouching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		// Unity's trigger messages, sent by the frame loop after FixedUpdate: a trigger and another collider whose bounds
+		// overlap, one of the two with a Rigidbody, give both objects' scripts OnTriggerEnter on the first step, OnTriggerStay
+		// on the next ones and OnTriggerExit once apart.
+		internal static void SendTriggers()
+		{
+			List<Collider> colliders = QueryColliders(AllLayers);
+			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				if (!colliders[i].isTrigger) { continue; }
+				for (int j = 0; j < colliders.Count; j++)
+				{
+					Collider trigger = colliders[i];
+					Collider other = colliders[j];
+					if (i == j || (other.isTrigger && j < i) || GetIgnoreCollision(trigger, other)) { continue; }
+					if ((trigger.attachedRigidbody == null && other.attachedRigidbody == null) || !trigger.bounds.Intersects(other.bounds)) { continue; }
+					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, other);
+					touching.Add(pair);
+					SendTrigger(pair, sTouching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+				}
+			}
+			foreach (KeyValuePair<Collider, Collider> pair in sTouching)
+			{
+				if (!touching.Contains(pair) && pair.Key != null && pair.Value != null) { SendTrigger(pair, "OnTriggerExit"); }
+			}
+			sTouching = touching;
+		}
+
+		private static void SendTrigger(KeyValuePair<Collider, Collider> aPair, string aMessage)
+		{
+			foreach (Collider[] sides in new Collider[][] { new Collider[] { aPair.Key, aPair.Value }, new Collider[] { aPair.Value, aPair.Key } })
+			{
+				if (sides[0] == null || sides[1] == null) { continue; }
+				foreach (MonoBehaviour script in sides[0].GetComponents<MonoBehaviour>())
+				{
+					System.Reflection.MethodInfo method = MonoBehaviour.FindMethod(script.GetType(), aMessage, 1);
+					if (method != null && script.isRunning) { script.CallMethod(method, new object[] { sides[1] }); }
+				}
+			}
 		}
 
 		private static List<Collider> QueryColliders(int aLayerMask)

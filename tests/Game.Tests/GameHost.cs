@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Rewired;
 using UnityEngine;
 
@@ -27,11 +29,95 @@ public static class GameHost
 			Directory.CreateDirectory(saveFolder);
 		}
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", saveFolder);
-		// A new process: the boot object's "ran once" flag starts clear.
-		typeof(StartUpCode).GetField("pRanOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		ResetGameStatics();
 		StartUpCode startUpCode = NewStartUpCode();
 		Frames(aFrames);
 		return startUpCode;
+	}
+
+	private static Dictionary<FieldInfo, object> sInitialStatics;
+
+	/// <summary>
+	/// The game's statics are recorded when the tests load, before any test changes them.
+	/// </summary>
+	[ModuleInitializer]
+	internal static void RecordGameStatics()
+	{
+		ResetGameStatics();
+	}
+
+	/// <summary>
+	/// A new process: every static field of the game's classes goes back to the value it had before the
+	/// first boot (collections and the game's own objects as copies of it).
+	/// </summary>
+	private static void ResetGameStatics()
+	{
+		bool first = sInitialStatics == null;
+		if (first)
+		{
+			sInitialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type type in typeof(StartUpCode).Assembly.GetTypes())
+			{
+				if (type.IsGenericTypeDefinition)
+				{
+					continue;
+				}
+				RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+					{
+						sInitialStatics[field] = Copy(field.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> initial in sInitialStatics)
+		{
+			initial.Key.SetValue(null, Copy(initial.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+		}
+	}
+
+	/// <summary>
+	/// A deep copy of arrays, generic collections and the game's own data objects; anything else is shared.
+	/// </summary>
+	private static object Copy(object aValue, Dictionary<object, object> aCopies)
+	{
+		if (aValue == null)
+		{
+			return null;
+		}
+		Type type = aValue.GetType();
+		bool collection = type.IsGenericType && type.Namespace == "System.Collections.Generic";
+		if (!type.IsArray && !collection && type.Assembly != typeof(StartUpCode).Assembly || type.IsValueType && type.IsPrimitive || type.IsEnum || aValue is UnityEngine.Object)
+		{
+			return aValue;
+		}
+		object copy;
+		if (aCopies.TryGetValue(aValue, out copy))
+		{
+			return copy;
+		}
+		if (type.IsArray)
+		{
+			Array array = (Array)((Array)aValue).Clone();
+			aCopies[aValue] = array;
+			for (int i = 0; i < array.Length; i++)
+			{
+				array.SetValue(Copy(array.GetValue(i), aCopies), i);
+			}
+			return array;
+		}
+		copy = RuntimeHelpers.GetUninitializedObject(type);
+		aCopies[aValue] = copy;
+		for (Type level = type; level != null; level = level.BaseType)
+		{
+			foreach (FieldInfo field in level.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				field.SetValue(copy, Copy(field.GetValue(aValue), aCopies));
+			}
+		}
+		return copy;
 	}
 
 	public static StartUpCode NewStartUpCode()
