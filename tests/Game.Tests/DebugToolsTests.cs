@@ -1,8 +1,21 @@
+using System;
 using UnityEngine;
 using Xunit;
 
-public class DebugToolsTests
+/// <summary>
+/// Job 45: the debug overlay (DebugManager, DebugPanel) and the frame counter (FPSCounter, FPSPanel).
+/// </summary>
+public class DebugToolsTests : IDisposable
 {
+	/// <summary>
+	/// A level left open leaves the mission's managers holding its objects for the next boot;
+	/// leaving it resets them, as InterfaceScript.LoadScene does.
+	/// </summary>
+	public void Dispose()
+	{
+		if (Data.scene == "Level") MissionManager.FullReset();
+	}
+
 	[Fact]
 	public void FpsCounterMeasuresTheFrameRateOfTheLoop()
 	{
@@ -14,5 +27,95 @@ public class DebugToolsTests
 		}
 		Assert.InRange(FPSCounter.now, 58, 62);
 		Assert.Contains("NOW: " + FPSCounter.now.ToString("F2"), FPSCounter.GetFPSInfoAsString());
+	}
+
+	[Fact]
+	public void Job45_InDebugModeTheOverlayShowsTheGameDataAndTheFrameRate()
+	{
+		InterfaceScript ui = BootMenuWithOverlay();
+		ProfileManager.settingsData.gameSettings.debugMode = true;
+
+		Tap(KeyCode.BackQuote);
+		UILabel debugLabel = ui.debugPanel.transform.Find("Label").GetComponent<UILabel>();
+		Assert.Contains("---GameData Information\nManOrMonster: " + GameData.manOrMonster, debugLabel.text);
+		Assert.Contains("---Controls Information", debugLabel.text);
+
+		Input.SetKey(KeyCode.LeftShift, true);
+		Tap(KeyCode.BackQuote);
+		Input.SetKey(KeyCode.LeftShift, false);
+		Assert.True(GameData.showDebugText);
+		UILabel fpsLabel = ui.fpsPanel.transform.Find("Label").GetComponent<UILabel>();
+		Assert.True(GameHost.RunUntil(() => FPSCounter.now == 60 && fpsLabel.text.Contains("NOW: 60.00"), 10));
+	}
+
+	[Fact]
+	public void Job45_OverlayKeysNeedDebugModeAndTheTextHidesWhenEitherSwitchIsOff()
+	{
+		InterfaceScript ui = BootMenuWithOverlay();
+
+		Tap(KeyCode.BackQuote);
+		Assert.False(GameData.showDebugText);
+		Assert.False(ui.debugPanel.activeSelf);
+
+		ProfileManager.settingsData.gameSettings.debugMode = true;
+		Tap(KeyCode.BackQuote);
+		GameObject label = ui.debugPanel.transform.Find("Label").gameObject;
+		Assert.True(label.activeSelf);
+		Tap(KeyCode.BackQuote);
+		Assert.False(label.activeSelf);
+
+		Tap(KeyCode.BackQuote);
+		ProfileManager.settingsData.gameSettings.debugMode = false;
+		GameHost.Frames(1);
+		Assert.False(label.activeSelf);
+	}
+
+	[Fact]
+	public void Job45_InALevelTheOverlayAlsoShowsTheMission()
+	{
+		InterfaceScript menu = BootMenuWithOverlay();
+		ProfileManager.settingsData.gameSettings.debugMode = true;
+		menu.manMissionPanel.SetActive(true);
+		GameHost.Frames(1);
+		menu.OnButton(menu.manMissionPanel.GetComponent<MissionPanel>().map.transform.Find("Mission1").gameObject);
+		GameHost.Frames(1);
+		MissionScenes.Level();
+		InterfaceScript ui = Scripts.interfaceScript;
+		MissionScenes.Ui(ui.debugPanel, "Background", "Label");
+		ui.debugPanel.AddComponent<DebugPanel>();
+		Assert.True(GameHost.RunUntil(() => MissionManager.missionActive, 30));
+
+		Tap(KeyCode.BackQuote);
+
+		string text = ui.debugPanel.transform.Find("Label").GetComponent<UILabel>().text;
+		Assert.Contains("---Mission Information\nMan Mission: 1", text);
+		Assert.Contains("MissionActive: True", text);
+	}
+
+	/// <summary>
+	/// Boots and opens the menu; the debug panel holds a background and a label, the FPS panel a label.
+	/// </summary>
+	private static InterfaceScript BootMenuWithOverlay()
+	{
+		// A level an earlier test left open is left first, so its managers let go of its objects.
+		if (Data.scene == "Level") MissionManager.FullReset();
+		GameHost.Boot();
+		GameData.showFPSCounter = false;
+		InterfaceScript ui = MissionScenes.Menu();
+		MissionScenes.Ui(ui.debugPanel, "Background", "Label");
+		ui.debugPanel.AddComponent<DebugPanel>();
+		MissionScenes.Ui(ui.fpsPanel, "Label");
+		ui.fpsPanel.AddComponent<FPSPanel>();
+		GameHost.Frames(1);
+		ui.StartMenu();
+		return ui;
+	}
+
+	private static void Tap(KeyCode aKey)
+	{
+		Input.SetKey(aKey, true);
+		GameHost.Frames(1);
+		Input.SetKey(aKey, false);
+		GameHost.Frames(1);
 	}
 }
