@@ -13,14 +13,13 @@ public class SFX3DData
 	public float volume = 1f;
 	
 	/// <summary>
-	/// Stops the sound and removes its object. Safe on an unused instance and when called again.
+	/// Stops the sound and removes its object at the end of the frame, as Unity destroys; until
+	/// then the source can still be set (an engine sound's Update may run after its unit's
+	/// controller destroyed it). Safe on an unused instance and when called again.
 	/// </summary>
 	public void Destroy()
 	{
 		if(audioSource != null) audioSource.Stop();
 		if(gameObject != null) Object.Destroy(gameObject);
-		
-		audioSource = null;
-		gameObject = null;
 	}
 }

@@ -74,7 +74,7 @@ namespace UnityEngine
 		}
 
 		// Trigger and collider pairs that overlapped at the last physics step.
-		private static HashSet<KeyValuePair<Collider, Collider>> sTouching = new HashSet<KeyValuePair<Collider, Collider>>();
+		private static HashSet<(Collider, Collider)> sTouching = new HashSet<(Collider, Collider)>();
 
 		// Unity's trigger messages, sent by the frame loop after FixedUpdate: a trigger and another collider whose bounds
 		// overlap, one of the two with a Rigidbody, give both objects' scripts OnTriggerEnter on the first step, OnTriggerStay
@@ -82,38 +82,59 @@ namespace UnityEngine
 		internal static void SendTriggers()
 		{
 			List<Collider> colliders = QueryColliders(AllLayers);
-			HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
-			for (int i = 0; i < colliders.Count; i++)
+			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+			if (colliders.Exists(collider => collider.isTrigger))
 			{
-				if (!colliders[i].isTrigger) { continue; }
-				for (int j = 0; j < colliders.Count; j++)
+				Rigidbody[] bodies = new Rigidbody[colliders.Count];
+				Bounds[] boxes = new Bounds[colliders.Count];
+				for (int i = 0; i < colliders.Count; i++)
 				{
-					Collider trigger = colliders[i];
-					Collider other = colliders[j];
-					if (i == j || (other.isTrigger && j < i) || GetIgnoreCollision(trigger, other)) { continue; }
-					if ((trigger.attachedRigidbody == null && other.attachedRigidbody == null) || !trigger.bounds.Intersects(other.bounds)) { continue; }
-					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, other);
-					touching.Add(pair);
-					SendTrigger(pair, sTouching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+					bodies[i] = colliders[i].attachedRigidbody;
+					boxes[i] = colliders[i].bounds;
+				}
+				for (int i = 0; i < colliders.Count; i++)
+				{
+					if (!colliders[i].isTrigger) { continue; }
+					for (int j = 0; j < colliders.Count; j++)
+					{
+						// Colliders of one Rigidbody are one body and do not touch each other.
+						if (i == j || (colliders[j].isTrigger && j < i) || ReferenceEquals(bodies[i], bodies[j])) { continue; }
+						if (!boxes[i].Intersects(boxes[j]) || GetIgnoreCollision(colliders[i], colliders[j])) { continue; }
+						(Collider, Collider) pair = (colliders[i], colliders[j]);
+						touching.Add(pair);
+						SendTrigger(pair, sTouching.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+					}
 				}
 			}
-			foreach (KeyValuePair<Collider, Collider> pair in sTouching)
+			foreach ((Collider, Collider) pair in sTouching)
 			{
-				if (!touching.Contains(pair) && pair.Key != null && pair.Value != null) { SendTrigger(pair, "OnTriggerExit"); }
+				if (!touching.Contains(pair) && pair.Item1 != null && pair.Item2 != null) { SendTrigger(pair, "OnTriggerExit"); }
 			}
 			sTouching = touching;
 		}
 
-		private static void SendTrigger(KeyValuePair<Collider, Collider> aPair, string aMessage)
+		// The trigger message methods of each script type, by type and message name.
+		private static Dictionary<(System.Type, string), System.Reflection.MethodInfo> sTriggerMethods = new Dictionary<(System.Type, string), System.Reflection.MethodInfo>();
+
+		private static void SendTrigger((Collider, Collider) aPair, string aMessage)
 		{
-			foreach (Collider[] sides in new Collider[][] { new Collider[] { aPair.Key, aPair.Value }, new Collider[] { aPair.Value, aPair.Key } })
+			SendTrigger(aPair.Item1, aPair.Item2, aMessage);
+			SendTrigger(aPair.Item2, aPair.Item1, aMessage);
+		}
+
+		private static void SendTrigger(Collider aReceiver, Collider anOther, string aMessage)
+		{
+			if (aReceiver == null || anOther == null) { return; }
+			foreach (MonoBehaviour script in aReceiver.GetComponents<MonoBehaviour>())
 			{
-				if (sides[0] == null || sides[1] == null) { continue; }
-				foreach (MonoBehaviour script in sides[0].GetComponents<MonoBehaviour>())
+				(System.Type, string) key = (script.GetType(), aMessage);
+				System.Reflection.MethodInfo method;
+				if (!sTriggerMethods.TryGetValue(key, out method))
 				{
-					System.Reflection.MethodInfo method = MonoBehaviour.FindMethod(script.GetType(), aMessage, 1);
-					if (method != null && script.isRunning) { script.CallMethod(method, new object[] { sides[1] }); }
+					method = MonoBehaviour.FindMethod(key.Item1, aMessage, 1);
+					sTriggerMethods[key] = method;
 				}
+				if (method != null && script.isRunning) { script.CallMethod(method, new object[] { anOther }); }
 			}
 		}
 

@@ -1,0 +1,123 @@
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 25: the Man enters, drives, fires and leaves each kind of unit (user controllers), and the
+/// units run on their AI controllers.
+/// </summary>
+public class VehicleTests
+{
+	static void Press(Player aPlayer, string anAction)
+	{
+		aPlayer.SetButton(anAction, true);
+		GameHost.Frames(1);
+		aPlayer.SetButton(anAction, false);
+		GameHost.Frames(2);
+	}
+
+	[Theory]
+	[InlineData("Tank")]
+	[InlineData("GunTurret")]
+	[InlineData("Boat")]
+	[InlineData("JetFighter")]
+	[InlineData("Zeppelin")]
+	public void TheManEntersDrivesFiresAndLeavesEachVehicle(string aType)
+	{
+		Man man = ManTests.StartMan();
+		Player player = ManTests.Input(man);
+		Unit unit = ManTests.AddUnit(man, aType, man.gameObject, 4f);
+		GameHost.Frames(2);
+		Assert.True(man.manUnitData.canEnterVehicle);
+
+		Press(player, "Use");
+		Assert.True(man.manUnitData.isInVehicle);
+		Assert.False(man.gameObject.activeSelf);
+		Assert.Equal(unit.unitData.type + "UserController", unit.controller.GetType().Name);
+		Assert.Equal(unit.unitData.cameraSetting, man.manData.cameraScript.cameraData.settings);
+
+		Rigidbody body = unit.GetComponent<Rigidbody>();
+		player.SetAxis("Move Unit Vertical", 1f);
+		player.SetAxis("View Unit Horizontal", 1f);
+		Quaternion turn = unit.transform.Find(aType + "/" + aType + "_Turret") != null ? unit.transform.Find(aType + "/" + aType + "_Turret").rotation : Quaternion.identity;
+		player.SetButton("Fire Primary", true);
+		Projectile shot = null;
+		Assert.True(GameHost.RunUntil(() => (shot = ProjectileManager.projectiles.Find(p => p.projectileData.sender == unit.gameObject)) != null, 0.3f));
+		Assert.Same(man.gameObject, shot.projectileData.owner);
+		GameHost.Frames(20);
+		player.SetButton("Fire Primary", false);
+		player.SetAxis("Move Unit Vertical", 0f);
+		player.SetAxis("View Unit Horizontal", 0f);
+		if (aType == "GunTurret") Assert.NotEqual(turn, unit.transform.Find("GunTurret/GunTurret_Turret").rotation);
+		else Assert.True(Vector3.Dot(body.velocity, unit.transform.forward) > 1f);
+
+		Press(player, "Exit Unit");
+		Assert.True(man.gameObject.activeSelf);
+		Assert.False(man.manUnitData.isInVehicle);
+		Assert.True(man.transform.position.y > unit.transform.position.y + 2f);
+		Assert.Equal(unit.unitData.type + "AIController", unit.controller.GetType().Name);
+		Assert.Equal("ThirdPersonMan", man.manData.cameraScript.cameraData.settings);
+		Assert.Empty(ManTests.exceptions);
+	}
+
+	/// <summary>
+	/// A unit with no owner (as the AI side's units are built) finds the man, aims and fires on him.
+	/// </summary>
+	[Theory]
+	[InlineData("Tank")]
+	[InlineData("GunTurret")]
+	[InlineData("Boat")]
+	[InlineData("Helicopter")]
+	[InlineData("Zeppelin")]
+	public void AnEnemyUnitOnItsAIControllerFiresOnTheMan(string aType)
+	{
+		Man man = ManTests.StartMan();
+		Unit unit = ManTests.AddUnit(man, aType, null, 40f);
+		Assert.Equal(unit.unitData.type + "AIController", unit.controller.GetType().Name);
+
+		Assert.True(GameHost.RunUntil(() => ProjectileManager.projectiles.Exists(p => p.projectileData.sender == unit.gameObject), 30f));
+		Assert.Empty(ManTests.exceptions);
+	}
+
+	/// <summary>
+	/// No helicopter user controller exists, so helicopters are not boarded (Units canEnter false)
+	/// and stay on their AI.
+	/// </summary>
+	[Fact]
+	public void TheMansHelicopterCannotBeBoardedAndFliesOnItsAI()
+	{
+		Man man = ManTests.StartMan();
+		Unit unit = ManTests.AddUnit(man, "Helicopter", man.gameObject, 4f);
+
+		Press(ManTests.Input(man), "Use");
+
+		Assert.False(man.manUnitData.isInVehicle);
+		Assert.IsType<HelicopterAIController>(unit.controller);
+		Assert.True(GameHost.RunUntil(() => unit.transform.position.y > 5f, 5f));
+		Assert.Empty(ManTests.exceptions);
+	}
+
+	[Fact]
+	public void AVehicleDestroyedUnderTheManPutsHimOutAlive()
+	{
+		Man man = ManTests.StartMan();
+		Unit tank = ManTests.AddUnit(man, "Tank", man.gameObject, 4f);
+		GameHost.Frames(2);
+		Press(ManTests.Input(man), "Use");
+		Assert.True(man.manUnitData.isInVehicle);
+
+		GameObject enemy = new GameObject("Enemy");
+		for (int i = 0; i < 4; i++)
+		{
+			ProjectileManager.AddProjectile("UnitMissile", tank.transform.position + new Vector3(0f, 1f, 20f), Vector3.back, enemy, new HitData());
+			GameHost.Frames(30);
+		}
+
+		Assert.True(tank == null);
+		Assert.True(man.gameObject.activeSelf);
+		Assert.False(man.manUnitData.isInVehicle);
+		Assert.False(man.manData.dead);
+		Assert.Equal("ThirdPersonMan", man.manData.cameraScript.cameraData.settings);
+		Assert.Empty(ManTests.exceptions);
+	}
+}
