@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Helicopter unit: builds its parts and effects from settings, spins its rotors, fires a gun and
 /// (on the HeavyHelicopter) rockets, and spins down in a crash when destroyed. HelicopterAIController
-/// flies it.
+/// or, with the Man aboard, HelicopterUserController flies it.
 /// </summary>
 public class Helicopter : Unit
 {
@@ -70,7 +70,7 @@ public class Helicopter : Unit
 
 	protected override void UpdateSpecific()
 	{
-		// rotorSpeed is set by the AI; the main rotor turns about its up axis, the tail rotor about
+		// rotorSpeed is set by the controller; the main rotor turns about its up axis, the tail rotor about
 		// its side axis.
 		helicopterData.mainRotor.transform.Rotate(new Vector3(0, helicopterData.rotorSpeed * 2, 0));
 		helicopterData.tailRotor.transform.Rotate(new Vector3(helicopterData.rotorSpeed * 2, 0, 0));
@@ -90,7 +90,7 @@ public class Helicopter : Unit
 	{
 		helicopterData.currentBarrel = helicopterData.currentBarrel.WrapAdd(helicopterData.muzzleFlashes.Count);
 		GameObject muzzleFlash = helicopterData.muzzleFlashes[helicopterData.currentBarrel - 1];
-		// The AI aims the gun, so shots follow it.
+		// The controller aims the gun, so shots follow it.
 		ProjectileData projectileData = ProjectileManager.AddProjectile(helicopterData.projectile, muzzleFlash.transform.position, helicopterData.gun.transform.forward, unitData.owner, aHitData);
 		projectileData.sender = gameObject;
 		if (unitInUseData.AI) {

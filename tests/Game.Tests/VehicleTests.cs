@@ -80,20 +80,43 @@ public class VehicleTests
 	}
 
 	/// <summary>
-	/// No helicopter user controller exists, so helicopters are not boarded (Units canEnter false)
-	/// and stay on their AI.
+	/// The man boards a helicopter, climbs and flies forward on the unit inputs, fires (the gun, or
+	/// the HeavyHelicopter's rockets) and leaves it to its AI.
 	/// </summary>
-	[Fact]
-	public void TheMansHelicopterCannotBeBoardedAndFliesOnItsAI()
+	[Theory]
+	[InlineData("Helicopter", "Fire Primary", "UnitBullet")]
+	[InlineData("HeavyHelicopter", "Fire Secondary", "UnitMissile")]
+	public void TheManEntersFliesFiresAndLeavesAHelicopter(string aType, string aFire, string aProjectile)
 	{
 		Man man = ManTests.StartMan();
-		Unit unit = ManTests.AddUnit(man, "Helicopter", man.gameObject, 4f);
+		Player player = ManTests.Input(man);
+		ManTests.UnitPrefab("HeavyHelicopter", "{0}_Body", "{0}_MainRotor", "{0}_TailRotor", "{0}_Gun/{0}MuzzleFlash1_Dummy", "{0}_Launcher/{0}MuzzleFlash2_1_Dummy");
+		Unit unit = ManTests.AddUnit(man, aType, man.gameObject, 4f);
+		GameHost.Frames(2);
+		Press(player, "Use");
+		Assert.True(man.manUnitData.isInVehicle);
+		Assert.IsType<HelicopterUserController>(unit.controller);
 
-		Press(ManTests.Input(man), "Use");
+		Rigidbody body = unit.GetComponent<Rigidbody>();
+		player.SetButton("Move Unit Up", true);
+		player.SetAxis("Move Unit Vertical", 1f);
+		GameHost.Frames(30);
+		player.SetButton("Move Unit Up", false);
+		Assert.True(body.velocity.y > 1f);
+		Assert.True(Vector3.Dot(body.velocity, unit.transform.forward) > 1f);
+		player.SetAxis("Move Unit Vertical", 0f);
 
+		player.SetButton(aFire, true);
+		Projectile shot = null;
+		Assert.True(GameHost.RunUntil(() => (shot = ProjectileManager.projectiles.Find(p => p.projectileData.sender == unit.gameObject)) != null, 0.3f));
+		Assert.Same(man.gameObject, shot.projectileData.owner);
+		Assert.Equal(aProjectile, shot.projectileData.prefab);
+		player.SetButton(aFire, false);
+
+		Press(player, "Exit Unit");
+		Assert.True(man.gameObject.activeSelf);
 		Assert.False(man.manUnitData.isInVehicle);
 		Assert.IsType<HelicopterAIController>(unit.controller);
-		Assert.True(GameHost.RunUntil(() => unit.transform.position.y > 5f, 5f));
 		Assert.Empty(ManTests.exceptions);
 	}
 
