@@ -8,19 +8,8 @@ using Xunit;
 /// Job 42: the cheat text typed on the menu, the menu cheats and the medal cheats. Job 43: the
 /// streamer unlock by clicking a menu figure. Job 44: the in-level cheats.
 /// </summary>
-public class CheatTests : IDisposable
+public class CheatTests
 {
-	/// <summary>
-	/// A level left open leaves the mission's managers holding its objects for the next boot;
-	/// leaving it resets them, as InterfaceScript.LoadScene does. Saving is on again after the
-	/// streamer unlock.
-	/// </summary>
-	public void Dispose()
-	{
-		if (Data.scene == "Level") MissionManager.FullReset();
-		Data.saveUserData = true;
-	}
-
 	[Fact]
 	public void Job42_TypingTheCheatTextOnTheMenuEnablesCheats()
 	{
@@ -255,11 +244,7 @@ public class CheatTests : IDisposable
 	/// </summary>
 	private static InterfaceScript BootMenu()
 	{
-		// A level an earlier test left open is left first, so its managers let go of its objects.
-		if (Data.scene == "Level") MissionManager.FullReset();
 		GameHost.Boot();
-		// A new process: saving on, no mission played yet.
-		Data.saveUserData = true;
 		MissionManager.missionData = null;
 		MissionManager.missionActive = false;
 		GameObject palette = new GameObject("Palette");

@@ -39,8 +39,6 @@ public class CityTests
 	/// </summary>
 	private static void Level(string aSide, bool anAIMonster = false, bool aChurch = false)
 	{
-		// An earlier level is quit first, as the game does when a mission is left.
-		MissionManager.FullReset();
 		GameHost.Boot();
 		GameData.mission = 1;
 		GameData.manOrMonster = aSide;

@@ -5,17 +5,8 @@ using Xunit;
 /// <summary>
 /// Job 45: the debug overlay (DebugManager, DebugPanel) and the frame counter (FPSCounter, FPSPanel).
 /// </summary>
-public class DebugToolsTests : IDisposable
+public class DebugToolsTests
 {
-	/// <summary>
-	/// A level left open leaves the mission's managers holding its objects for the next boot;
-	/// leaving it resets them, as InterfaceScript.LoadScene does.
-	/// </summary>
-	public void Dispose()
-	{
-		if (Data.scene == "Level") MissionManager.FullReset();
-	}
-
 	[Fact]
 	public void FpsCounterMeasuresTheFrameRateOfTheLoop()
 	{
@@ -97,8 +88,6 @@ public class DebugToolsTests : IDisposable
 	/// </summary>
 	private static InterfaceScript BootMenuWithOverlay()
 	{
-		// A level an earlier test left open is left first, so its managers let go of its objects.
-		if (Data.scene == "Level") MissionManager.FullReset();
 		GameHost.Boot();
 		GameData.showFPSCounter = false;
 		InterfaceScript ui = MissionScenes.Menu();

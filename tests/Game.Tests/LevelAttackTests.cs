@@ -26,7 +26,6 @@ public class LevelAttackTests
 	/// </summary>
 	private static void Level(string aSide)
 	{
-		MissionManager.FullReset();
 		GameHost.Boot();
 		GameData.mission = 1;
 		GameData.manOrMonster = aSide;

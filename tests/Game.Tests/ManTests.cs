@@ -28,8 +28,6 @@ public class ManTests
 	/// </summary>
 	internal static Man StartMan(Action aSaved = null)
 	{
-		// The level of the last test is left, as the game leaves a level.
-		MissionManager.FullReset();
 		GameHost.Boot();
 		exceptions.Clear();
 		GameData.mission = 1;
@@ -804,7 +802,6 @@ public class ManTests
 	[Fact]
 	public void TheShopListsOnlyTheUnlockedUnits()
 	{
-		MissionManager.FullReset();
 		GameHost.Boot();
 		GameData.unlockedUnits = new List<string> { "GunTurret", "Boat" };
 

@@ -173,10 +173,7 @@ public class MedalTests : IDisposable
 	/// </summary>
 	private static InterfaceScript BootMenu()
 	{
-		// A level an earlier test left open is left first, so its managers let go of its objects.
-		if (Data.scene == "Level") MissionManager.FullReset();
 		GameHost.Boot();
-		Data.saveUserData = true;
 		SteamUserStats.ResetAllStats(true);
 		Array.Clear(SteamWrapper.statValues, 0, SteamWrapper.statValues.Length);
 		InterfaceScript ui = MissionScenes.Menu();
