@@ -1,8 +1,10 @@
-// The start: does the engine's part for the first scene and no more. It makes the StartUpCode object with
-// its two text assets read from data/, runs the frame loop for the number of frames given, and quits.
+// The start: does the engine's part for the first scenes and no more. It makes the StartUpCode object with
+// its two text assets read from data/, and the Loading scene's object when that scene loads, runs the frame
+// loop for the number of frames given, and quits.
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Program
 {
@@ -19,12 +21,19 @@ public static class Program
 		startUpCode.sharedText = new TextAsset(File.ReadAllText(Path.Combine(dataFolder, "Shared.json")));
 		startUp.SetActive(true);
 
+		string scene = SceneManager.GetActiveScene().name;
 		for (int i = 0; i < frames && !Application.quitRequested; i++)
 		{
 			EngineLoop.Frame();
+			// The Loading scene's object, made when the boot has loaded that scene.
+			if (scene != "Loading" && SceneManager.GetActiveScene().name == "Loading")
+			{
+				new GameObject("LoadingScript").AddComponent<LoadingScript>();
+			}
+			scene = SceneManager.GetActiveScene().name;
 		}
 		EngineLoop.Quit();
-		Console.WriteLine("[Player] " + Time.frameCount + " frames, scene \"" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "\"");
+		Console.WriteLine("[Player] " + Time.frameCount + " frames, scene \"" + SceneManager.GetActiveScene().name + "\"");
 		return 0;
 	}
 

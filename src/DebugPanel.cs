@@ -53,7 +53,7 @@ public class DebugPanel : MonoBehaviour {
         // appends to whatever the field held before.
         if (GameData.manOrMonster == "Man") {
             missionInformation += "\nMan Mission: " + GameData.mission;
-            missionInformation += "\nCompleted: " + MissionManager.currentMissionProgress.manTimeBeaten;
+            missionInformation += "\nCompleted: " + MissionManager.currentMissionProgress.manCompleted;
             missionInformation += "\n-";
             missionInformation += "\nMissionActive: " + MissionManager.missionActive;
             missionInformation += "\nMissionTime: " + MissionManager.missionData.time;
@@ -69,7 +69,7 @@ public class DebugPanel : MonoBehaviour {
             missionInformation += "\nCoinFound: " + MissionManager.currentMissionProgress.manCoinFound;
         } else {
             missionInformation += "\nMonster Mission: " + GameData.mission;
-            missionInformation += "\nCompleted: " + MissionManager.currentMissionProgress.monsterTimeBeaten;
+            missionInformation += "\nCompleted: " + MissionManager.currentMissionProgress.monsterCompleted;
             missionInformation += "\n-";
             missionInformation += "\nMissionActive: " + MissionManager.missionActive;
             missionInformation += "\nMissionTime: " + MissionManager.missionData.time;

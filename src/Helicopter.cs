@@ -27,7 +27,8 @@ public class Helicopter : Unit
 
 		// Muzzle dummies 1 to 3 for each weapon; gaps are skipped.
 		helicopterData.muzzleFlashes = new List<GameObject>();
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 4; i++)
+		{
 			GameObject dummy = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "MuzzleFlash" + i + "_Dummy");
 			if (dummy == null) { continue; }
 			helicopterData.muzzleFlashes.Add(dummy);
@@ -35,7 +36,8 @@ public class Helicopter : Unit
 			go.transform.ResetToParent(dummy);
 		}
 		helicopterData.muzzleFlashes2 = new List<GameObject>();
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 4; i++)
+		{
 			GameObject dummy = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "MuzzleFlash2_" + i + "_Dummy");
 			if (dummy == null) { continue; }
 			helicopterData.muzzleFlashes2.Add(dummy);
@@ -63,7 +65,8 @@ public class Helicopter : Unit
 	{
 		initializedAfterDelay = true;
 
-		if (helicopterData.rotorSound.audioSource != null) {
+		if (helicopterData.rotorSound.audioSource != null)
+		{
 			helicopterData.rotorSound.audioSource.enabled = true;
 		}
 	}
@@ -93,7 +96,8 @@ public class Helicopter : Unit
 		// The controller aims the gun, so shots follow it.
 		ProjectileData projectileData = ProjectileManager.AddProjectile(helicopterData.projectile, muzzleFlash.transform.position, helicopterData.gun.transform.forward, unitData.owner, aHitData);
 		projectileData.sender = gameObject;
-		if (unitInUseData.AI) {
+		if (unitInUseData.AI)
+		{
 			projectileData.ResetLifeTimeOnDistance(helicopterData.idleToAimRange);
 		}
 
@@ -141,7 +145,8 @@ public class Helicopter : Unit
 
 		if (unitData.health <= 10 && !unitData.damageEffect && !unitData.destroyed) { AddDamageEffect(); }
 
-		foreach (KeyValuePair<Renderer, Material[]> sourceSet in source) {
+		foreach (KeyValuePair<Renderer, Material[]> sourceSet in source)
+		{
 			sourceSet.Key.sharedMaterial = hit;
 		}
 		hitDuration = Time.deltaTime * hitFrames;

@@ -22,6 +22,9 @@ public class LevelScript : MonoBehaviour
 	{
 		Debug.Log("[LevelScript] Start. Setting up mission: " + GameData.mission);
 		Data.pause = false;
+		// Test mode: the finished mission is reset now that its level is gone (the first mission
+		// only arms the reset).
+		if (TestManager.testMode) TestManager.ResetForNextMission();
 		MissionManager.SetupMission(GameData.mission);
 		Scripts.interfaceScript.gamePanel.SetActive(true);
 	}

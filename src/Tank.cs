@@ -35,14 +35,16 @@ public class Tank : Unit
 		tankData.barrels = new List<GameObject>();
 		GameObject barrel = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "_Barrel");
 		if (barrel != null) { tankData.barrels.Add(barrel); }
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 4; i++)
+		{
 			barrel = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "_Barrel" + i);
 			if (barrel != null) { tankData.barrels.Add(barrel); }
 		}
 
 		// Muzzle dummies 1 to 3 for each weapon; gaps are skipped.
 		tankData.muzzleFlashes = new List<GameObject>();
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 4; i++)
+		{
 			GameObject dummy = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "MuzzleFlash" + i + "_Dummy");
 			if (dummy == null) { continue; }
 			tankData.muzzleFlashes.Add(dummy);
@@ -50,7 +52,8 @@ public class Tank : Unit
 			go.transform.ResetToParent(dummy);
 		}
 		tankData.muzzleFlashes2 = new List<GameObject>();
-		for (int i = 1; i < 4; i++) {
+		for (int i = 1; i < 4; i++)
+		{
 			GameObject dummy = GenericFunctionsScript.FindChild(gameObject, unitData.prefab + "MuzzleFlash2_" + i + "_Dummy");
 			if (dummy == null) { continue; }
 			tankData.muzzleFlashes2.Add(dummy);
@@ -81,17 +84,20 @@ public class Tank : Unit
 		tankDriveData.currentSpeedPerc = tankDriveData.currentSpeed / tankDriveData.maxSpeed;
 
 		float throttle = controller.verMoveAxis;
-		if (throttle > 0.01f) {
+		if (throttle > 0.01f)
+		{
 			// The gap is capped at 30 so a standing tank does not get a huge push.
 			float speedGap = Mathf.Min(tankDriveData.maxSpeed - tankDriveData.currentSpeed, 30f);
 			rigidBody.AddRelativeForce(new Vector3(0, 0, 1) * (throttle * mass * speedGap * tankDriveData.accelerationGain));
 		}
-		else if (throttle < -0.01f) {
+		else if (throttle < -0.01f)
+		{
 			// Both factors are negative while slower than the reverse target, so the push points back.
 			float speedGap = -tankDriveData.maxSpeed * 0.5f - tankDriveData.currentSpeed;
 			rigidBody.AddRelativeForce(new Vector3(0, 0, -1) * (throttle * mass * speedGap * tankDriveData.decelerationGain));
 		}
-		else {
+		else
+		{
 			rigidBody.AddRelativeForce(new Vector3(0, 0, -1) * (tankDriveData.currentSpeed * tankDriveData.drag * mass));
 		}
 
@@ -127,7 +133,8 @@ public class Tank : Unit
 
 		ProjectileData projectileData = ProjectileManager.AddProjectile(tankData.projectile, muzzleFlash.transform.position, barrel.transform.forward, unitData.owner, aHitData);
 		projectileData.sender = gameObject;
-		if (unitInUseData.AI) {
+		if (unitInUseData.AI)
+		{
 			// AI shells expire once they have travelled the aim range.
 			projectileData.ResetLifeTimeOnDistance(tankData.idleToAimRange);
 		}

@@ -937,7 +937,7 @@ public class ViewportPanel : MonoBehaviour
             if(!itemsReference.Contains(characterCurrentItem) || aForceUpdate)
             {
                 int[] info;
-                string oldReference = itemsReference[itemsReference.Count -1];
+                string oldReference = itemsReference.Count > 0 ? itemsReference[itemsReference.Count -1] : string.Empty;
                 
                 // With fewer than 8 items they all fit. The loop below breaks at Count, so the
                 // upper bound of Count is never read as an index.

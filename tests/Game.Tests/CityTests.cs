@@ -35,11 +35,13 @@ public class CityTests
 	/// <summary>
 	/// The level scene of mission 1 for a side, with the palette the scene holds and the prefabs the
 	/// city's jobs load (civilians, gibs, the building's destruction emitter), run until the mission
-	/// is on. A Man mission gets the AI monster only when asked; a church can stand in the city.
+	/// is on. A Man mission gets the AI monster only when asked; a church can stand in the city; the
+	/// profile can have only an attack unlocked that the monster (the Browser) can't use.
 	/// </summary>
-	private static void Level(string aSide, bool anAIMonster = false, bool aChurch = false)
+	private static void Level(string aSide, bool anAIMonster = false, bool aChurch = false, bool aNoSpecialAttacks = false)
 	{
 		GameHost.Boot();
+		if (aNoSpecialAttacks) GameData.unlockedSpecialAttacks = new List<string> { "EnergyBall" };
 		GameData.mission = 1;
 		GameData.manOrMonster = aSide;
 		GameData.buildAI = anAIMonster;
@@ -477,6 +479,21 @@ public class CityTests
 		GameHost.Frames(2);
 		Assert.Equal(score + 100, GameData.monsterScore);
 		Assert.Equal(100, MissionManager.missionData.missionScore.monsterScoreData["PickUpMonsterSilver"]);
+		Assert.Empty(exceptions);
+	}
+
+	[Fact]
+	public void Job33_AMonsterWithoutSpecialAttacksTakesARandomOneFromItsPickUpOnce()
+	{
+		Level("Monster", aNoSpecialAttacks: true);
+		Monster monster = CharacterManager.monsters[0];
+		Assert.Empty(monster.monsterInventory.items);
+
+		PickUpManager.AddPickUp("PickUpMonsterRandomAttack", monster.transform.position);
+		GameHost.Frames(10);
+		string attack = Assert.Single(monster.monsterInventory.items);
+		Assert.Equal(attack.EndsWith("Ball") ? 3 : 1, monster.monsterInventory.GetAmount(attack));
+		Assert.DoesNotContain(PickUpManager.pickUps, p => p.GetComponent<PickUp>().pickUpData.type == "PickUpMonsterRandomAttack");
 		Assert.Empty(exceptions);
 	}
 

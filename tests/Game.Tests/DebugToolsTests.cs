@@ -66,9 +66,10 @@ public class DebugToolsTests
 	{
 		InterfaceScript menu = BootMenuWithOverlay();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
-		menu.manMissionPanel.SetActive(true);
-		GameHost.Frames(1);
-		menu.OnButton(menu.manMissionPanel.GetComponent<MissionPanel>().map.transform.Find("Mission1").gameObject);
+		// Mission 1 was completed before, but not in the time to beat.
+		MissionManager.GetMissionProgress(1).manCompleted = true;
+		MenuTests.Open(menu, "ManMission");
+		MenuTests.Click(menu.manMissionPanel.GetComponent<MissionPanel>().map.transform.Find("Mission1").gameObject);
 		GameHost.Frames(1);
 		MissionScenes.Level();
 		InterfaceScript ui = Scripts.interfaceScript;
@@ -79,7 +80,8 @@ public class DebugToolsTests
 		Tap(KeyCode.BackQuote);
 
 		string text = ui.debugPanel.transform.Find("Label").GetComponent<UILabel>().text;
-		Assert.Contains("---Mission Information\nMan Mission: 1", text);
+		Assert.Contains("---Mission Information\nMan Mission: 1\nCompleted: True", text);
+		Assert.Contains("TimeBeaten: False", text);
 		Assert.Contains("MissionActive: True", text);
 	}
 

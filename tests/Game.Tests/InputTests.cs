@@ -17,7 +17,7 @@ public class InputTests
 	{
 		GameHost.Boot();
 		InterfaceScript ui = MenuTests.BuildMenuScene();
-		ui.menuPanel.SetActive(true);
+		ui.StartMenu();
 		System.SetButton("UISubmit", true, ReInput.controllers.Keyboard);
 		GameHost.Frames(1);
 		System.SetButton("UISubmit", false);
@@ -26,14 +26,19 @@ public class InputTests
 	}
 
 	/// <summary>
-	/// Two players as a split-screen match asks for them: the Man first, then the Monster.
+	/// A split-screen match started from its button on the menu: its level hands out the players,
+	/// the Man's first, then the Monster's.
 	/// </summary>
 	private static void StartSplitscreen()
 	{
-		GameData.localMultiplayer = true;
-		InputManager.Reset();
-		InputManager.GetPlayer("Man");
-		InputManager.GetPlayer("Monster");
+		InterfaceScript menu = MissionScenes.Menu();
+		GameHost.Frames(1);
+		menu.StartMenu();
+		MenuTests.Open(menu, "SplitscreenSettings");
+		MenuTests.Click(menu.splitscreenSettingsPanel.transform.Find("SplitscreenSettingsStartButton").gameObject);
+		GameHost.Frames(1);
+		MissionScenes.Level();
+		GameHost.Frames(2);
 	}
 
 	[Fact]
@@ -122,7 +127,7 @@ public class InputTests
 	[Fact]
 	public void Job18_AChangedControlSchemeReassignsBothPlayersControllers()
 	{
-		BootMenu();
+		GameHost.Boot();
 		Joystick pad = ReInput.ConnectJoystick("Pad");
 		StartSplitscreen();
 		Player man = InputManager.player1;

@@ -87,8 +87,37 @@ public class MenuTests
 		credits.thankYouForPlaying = Child(ui.creditsPanel, "ThankYouForPlaying", true);
 		credits.thankYouForPlaying.AddComponent<UILabel>();
 		credits.backButton = Button(ui.creditsPanel, "CreditsBackButton");
+
+		// The main menu's buttons, each named after the panel it opens, and the panels' back buttons.
+		foreach (string panel in mainMenuPanels)
+		{
+			Button(ui.menuPanel, "Menu" + panel + "Button");
+			Button(root.transform.Find(panel + "Panel").gameObject, panel + "BackButton");
+		}
+		Button(ui.menuPanel, "MenuQuitButton");
 		root.SetActive(true);
 		return ui;
+	}
+
+	internal static readonly string[] mainMenuPanels = { "Settings", "About", "SplitscreenSettings", "ManMission", "MonsterMission", "Achievements", "ManUpgrade", "MonsterCustomize" };
+
+	/// <summary>
+	/// Clicks the main menu's button that opens the panel named aPanel ("About").
+	/// </summary>
+	internal static void Open(InterfaceScript aUI, string aPanel)
+	{
+		Click(aUI.menuPanel.transform.Find("Menu" + aPanel + "Button").gameObject);
+	}
+
+	/// <summary>
+	/// From the main menu through the About panel to aSide's end credits, which cheats unlock.
+	/// </summary>
+	private static void OpenCredits(InterfaceScript aUI, string aSide)
+	{
+		ProfileManager.settingsData.gameSettings.cheats = true;
+		aUI.StartMenu();
+		Open(aUI, "About");
+		Click(aUI.transform.Find("AboutPanel/Credits/Credits" + aSide + "Button").gameObject);
 	}
 
 	internal static GameObject Child(GameObject aParent, string aName, bool anActive)
@@ -168,35 +197,51 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job3_ButtonsRouteToTheirPanels()
+	public void Job2_TheBootGoesThroughLoadingAndTheSplashToTheMainMenu()
+	{
+		GameHost.Boot();
+		// The Loading scene's object, as the scene holds it.
+		new GameObject("LoadingScript").AddComponent<LoadingScript>();
+		GameHost.Frames(1);
+		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+		InterfaceScript ui = BuildMenuScene();
+		GameObject splash = new GameObject("SplashPanel");
+		foreach (string child in new string[] { "Background", "BrandingBackground", "Branding", "BrandingWhite", "Crunch", "FadeInOut", "FadeOut", "Stars" })
+		{
+			Child(splash, child, true);
+		}
+		splash.transform.Find("Crunch").gameObject.AddComponent<UISprite>().gameObject.AddComponent<Crunch>();
+		for (int i = 1; i <= 5; i++) Child(splash.transform.Find("Stars").gameObject, "Star" + i, false);
+		splash.AddComponent<SplashPanel>();
+
+		Assert.True(GameHost.RunUntil(() => ui.menuPanel.activeSelf, 15f));
+		Assert.False(splash.activeSelf);
+		Assert.Equal("Menu", Data.scene);
+	}
+
+	[Fact]
+	public void Job3_MainMenuButtonsOpenTheirPanelsWhoseBackButtonsReturnAndQuitQuits()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
-		GameObject back = Button(ui.settingsPanel, "SettingsBackButton");
-		GameObject unlockOK = Button(ui.unlockPanel, "UnlockOKButton");
-		GameObject quit = Button(ui.resultsPanel, "ResultsQuitButton");
 		GameHost.Frames(1);
+		ui.StartMenu();
 
-		ui.settingsPanel.SetActive(true);
-		Click(back);
-		Assert.False(ui.settingsPanel.activeSelf);
-		Assert.True(ui.menuPanel.activeSelf);
+		foreach (string name in mainMenuPanels)
+		{
+			GameObject panel = ui.transform.Find(name + "Panel").gameObject;
+			Open(ui, name);
+			Assert.True(panel.activeSelf);
+			Assert.False(ui.menuPanel.activeSelf);
+			Click(panel.transform.Find(name + "BackButton").gameObject);
+			Assert.False(panel.activeSelf);
+			Assert.True(ui.menuPanel.activeSelf);
+		}
 
-		ui.unlockPanel.SetActive(true);
-		Click(unlockOK);
-		Assert.False(ui.unlockPanel.activeSelf);
-
-		// Leaving a level from its results.
-		Data.scene = "Level";
-		Data.pause = true;
-		Time.timeScale = 0;
-		ui.resultsPanel.SetActive(true);
-		Click(quit);
-		GameHost.Frames(1);
-		Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Equal("Menu", Data.scene);
-		Assert.False(Data.pause);
-		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Application.quitRequested);
+		Click(ui.menuPanel.transform.Find("MenuQuitButton").gameObject);
+		Assert.True(Application.quitRequested);
 	}
 
 	[Fact]
@@ -228,7 +273,8 @@ public class MenuTests
 		GameObject about = ui.transform.Find("AboutPanel").gameObject;
 		Transform credits = about.transform.Find("Credits");
 
-		about.SetActive(true);
+		ui.StartMenu();
+		Open(ui, "About");
 		Assert.Equal("Version " + Data.versionNumber, about.transform.Find("VersionLabel").GetComponent<UILabel>().text);
 		Assert.True(credits.Find("CreditsManButton").gameObject.activeSelf);
 		Assert.False(credits.Find("CreditsManLocked").gameObject.activeSelf);
@@ -251,7 +297,8 @@ public class MenuTests
 		ProfileManager.settingsData.gameSettings.cheats = true;
 		GameObject about = ui.transform.Find("AboutPanel").gameObject;
 
-		about.SetActive(true);
+		ui.StartMenu();
+		Open(ui, "About");
 		Assert.True(about.GetComponent<AboutPanel>().creditsManUnlocked);
 		Assert.True(about.transform.Find("Credits/CreditsMonsterButton").gameObject.activeSelf);
 	}
@@ -262,11 +309,10 @@ public class MenuTests
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
 		GameHost.Frames(1);
-		GameData.manOrMonster = "Monster";
 		CreditsPanel panel = ui.creditsPanel.GetComponent<CreditsPanel>();
 		Credits credits = panel.credits.GetComponent<Credits>();
 
-		ui.creditsPanel.SetActive(true);
+		OpenCredits(ui, "Monster");
 		Assert.False(ui.menuLogo_Dummy.activeSelf);
 		Assert.True(ui.menuMonster_Dummy.activeSelf);
 		Assert.False(ui.menuMan_Dummy.activeSelf);
@@ -295,7 +341,7 @@ public class MenuTests
 		GameHost.Frames(1);
 		CreditsPanel panel = ui.creditsPanel.GetComponent<CreditsPanel>();
 		Credits credits = panel.credits.GetComponent<Credits>();
-		ui.creditsPanel.SetActive(true);
+		OpenCredits(ui, "Man");
 
 		Rewired.ReInput.players.SystemPlayer.SetButton("UISubmit", true);
 		GameHost.Frames(2);
@@ -347,7 +393,7 @@ public class MenuTests
 		ControllerIcon icon = hint.AddComponent<ControllerIcon>();
 		icon.iconText = "A";
 		icon.onlyDisplayWhenSelected = true;
-		ui.menuPanel.SetActive(true);
+		ui.StartMenu();
 		Rewired.Joystick pad = Rewired.ReInput.ConnectJoystick("Pad");
 		Rewired.Player system = Rewired.ReInput.players.SystemPlayer;
 

@@ -11,11 +11,17 @@ using UnityEngine;
 public static class MissionScenes
 {
 	/// <summary>
-	/// The Menu scene: an interface whose mission maps hold Mission1..Mission30 buttons.
+	/// The Menu scene: an interface whose main menu opens the mission maps, which hold
+	/// Mission1..Mission30 buttons, and the split-screen settings with their start button.
 	/// </summary>
 	public static InterfaceScript Menu()
 	{
 		InterfaceScript ui = Interface();
+		foreach (string panel in new[] { "ManMission", "MonsterMission", "SplitscreenSettings" })
+		{
+			Ui(ui.menuPanel, "Menu" + panel + "Button").AddComponent<UIButton>();
+		}
+		Ui(ui.splitscreenSettingsPanel, "SplitscreenSettingsStartButton").AddComponent<UIButton>();
 		foreach (string side in new[] { "Man", "Monster" })
 		{
 			GameObject panel = side == "Man" ? ui.manMissionPanel : ui.monsterMissionPanel;
@@ -24,7 +30,7 @@ public static class MissionScenes
 			missionPanel.map = Ui(panel, "Map");
 			for (int i = 1; i <= 30; i++)
 			{
-				Ui(missionPanel.map, "Mission" + i + "/Locked", "Mission" + i + "/Completed").AddComponent<UIButton>();
+				Ui(missionPanel.map, "Mission" + i + "/Locked", "Mission" + i + "/Completed").transform.parent.gameObject.AddComponent<UIButton>();
 			}
 		}
 		return ui;

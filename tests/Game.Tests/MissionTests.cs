@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Rewired;
@@ -19,10 +20,11 @@ public class MissionTests
 	{
 		GameHost.Boot();
 		InterfaceScript menu = MissionScenes.Menu();
-		GameObject panel = aSide == "Man" ? menu.manMissionPanel : menu.monsterMissionPanel;
-		panel.SetActive(true);
 		GameHost.Frames(1);
-		menu.OnButton(panel.GetComponent<MissionPanel>().map.transform.Find("Mission" + aMission).gameObject);
+		menu.StartMenu();
+		MenuTests.Open(menu, aSide + "Mission");
+		GameObject panel = aSide == "Man" ? menu.manMissionPanel : menu.monsterMissionPanel;
+		MenuTests.Click(panel.GetComponent<MissionPanel>().map.transform.Find("Mission" + aMission).gameObject);
 		GameHost.Frames(1);
 		if (SceneManager.GetActiveScene().name != "Level") return;
 		MissionScenes.Level();
@@ -316,14 +318,17 @@ public class MissionTests
 	[Fact]
 	public void SplitScreenSeriesGivesEachPlayerAViewAndNamesTheWinnerAfterTheLastMatch()
 	{
-		PickMission("Man", 2);
-		GameData.localMultiplayer = true;
-		GameData.localMen = 1;
-		GameData.localMonster = 1;
+		GameHost.Boot();
+		InterfaceScript ui = MissionScenes.Menu();
+		GameHost.Frames(1);
+		ui.StartMenu();
 		SplitscreenSettings settings = ProfileManager.settingsData.splitscreenSettings;
 		settings.splitScreenView = SplitscreenSettings.SplitScreenViews.Horizontal;
 		settings.splitScreenBestOutOf = "3";
-		InterfaceScript ui;
+		MenuTests.Open(ui, "SplitscreenSettings");
+		MenuTests.Click(ui.splitscreenSettingsPanel.transform.Find("SplitscreenSettingsStartButton").gameObject);
+		GameHost.Frames(1);
+		Assert.True(GameData.localMultiplayer);
 
 		// The monster dies in the first and third matches, the man in the second.
 		foreach (string result in new[] { "DeathMonster", "DeathMan", "DeathMonster" })
@@ -354,6 +359,13 @@ public class MissionTests
 		Assert.Equal(Color.blue, last.splitscreenResult.GetComponent<UILabel>().color);
 		Assert.True(last.resultsRetryMatchButton.activeSelf && last.resultsQuitButton.activeSelf);
 		Assert.Equal(0, GameData.matches + GameData.manMatchWins + GameData.monsterMatchWins);
+
+		// Retry starts a new series.
+		Scripts.interfaceScript.OnButton(last.resultsRetryMatchButton);
+		GameHost.Frames(1);
+		MissionScenes.Level();
+		Assert.True(GameHost.RunUntil(() => MissionManager.missionActive, 20));
+		Assert.Equal(MissionData.Types.LocalMultiplayer, MissionManager.missionData.type);
 	}
 
 	[Fact]
@@ -375,6 +387,9 @@ public class MissionTests
 	{
 		// A test run is asked for on the menu: the generator makes each mission in turn.
 		GameHost.Boot();
+		List<string> exceptions = new List<string>();
+		Application.LogCallback onLog = (aMessage, aStackTrace, aType) => { if (aType == LogType.Exception) exceptions.Add(aMessage + "\n" + aStackTrace); };
+		Application.logMessageReceived += onLog;
 		TestManager.Initialize();
 		MissionScenes.Menu().StartGenerator();
 		foreach (int mission in new[] { 1, 2 })
@@ -388,8 +403,10 @@ public class MissionTests
 			Assert.NotNull(GameObject.Find("_TestHelper"));
 			Wreck("BuildingHouse1_Prefab");
 			Assert.Equal(mission + 1, GameData.mission);
-			Assert.Empty(CharacterManager.monsters);
 		}
+		GameHost.Frames(1);
+		Application.logMessageReceived -= onLog;
+		Assert.Empty(exceptions);
 		TestManager.Reset();
 		string log = File.ReadAllText(new DirectoryInfo(Application.dataPath + "/TestData").GetFiles("*.txt").OrderBy(f => f.LastWriteTime).Last().FullName);
 		Assert.Contains("Started Mission 1", log);
