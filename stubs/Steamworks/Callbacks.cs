@@ -1,4 +1,5 @@
-// Stand-in for Steamworks.NET's Callback<T> and CallResult<T> (Steam not rebuilt): they keep the handler and the call handle they are given; Steam never runs, so no handler is ever called.
+// Stand-in for Steamworks.NET's Callback<T> and CallResult<T> (Steam not rebuilt): each registers its handler with SteamAPI's callback pump;
+// a Callback gets every result of its type, a CallResult the result of the call it was last Set to.
 namespace Steamworks
 {
 	public sealed class Callback<T>
@@ -10,6 +11,10 @@ namespace Steamworks
 		private Callback(DispatchDelegate aFunc)
 		{
 			func = aFunc;
+			SteamAPI.handlers.Add((aCall, aResult) =>
+			{
+				if (aCall == 0 && aResult is T) func((T)aResult);
+			});
 		}
 
 		public static Callback<T> Create(DispatchDelegate aFunc)
@@ -28,6 +33,10 @@ namespace Steamworks
 		private CallResult(APIDispatchDelegate aFunc)
 		{
 			func = aFunc;
+			SteamAPI.handlers.Add((aCall, aResult) =>
+			{
+				if (aCall != 0 && aCall == apiCall.m_SteamAPICall && aResult is T) func((T)aResult, false);
+			});
 		}
 
 		public static CallResult<T> Create(APIDispatchDelegate aFunc = null)
@@ -36,7 +45,7 @@ namespace Steamworks
 		}
 
 		/// <summary>
-		/// Waits for aCall's result (which never comes); a null aFunc keeps the handler given before.
+		/// Waits for aCall's result (a result of an earlier call no longer comes); a null aFunc keeps the handler given before.
 		/// </summary>
 		public void Set(SteamAPICall_t aCall, APIDispatchDelegate aFunc = null)
 		{

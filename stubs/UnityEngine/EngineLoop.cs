@@ -18,8 +18,8 @@ namespace UnityEngine
 
 		public static void Frame() { Frame(1f / 60f); }
 
-		// One frame: time, input edges, Start, FixedUpdate, trigger messages, mouse events, Update, coroutines and invokes, LateUpdate,
-		// end-of-frame coroutines, then the destroys and the scene load that are due.
+		// One frame: time, input edges, Start, FixedUpdate, trigger messages, mouse events, Steam's callbacks, Update, coroutines and invokes,
+		// LateUpdate, OnGUI, end-of-frame coroutines, then the destroys and the scene load that are due.
 		public static void Frame(float aDeltaTime)
 		{
 			Time.Advance(aDeltaTime);
@@ -33,10 +33,14 @@ namespace UnityEngine
 			Send(MonoBehaviour.Message.FixedUpdate);
 			Physics.SendTriggers();
 			SendMouseDown();
+			// Steam's callback pump: nothing in the game calls SteamAPI.RunCallbacks, so the frame does.
+			Steamworks.SteamAPI.RunCallbacks();
 			Send(MonoBehaviour.Message.Update);
 			RunCoroutines(false);
 			RunInvokes();
 			Send(MonoBehaviour.Message.LateUpdate);
+			Send(MonoBehaviour.Message.OnGUI);
+			GUI.Reset();
 			RunCoroutines(true);
 			RunDestroys();
 			SceneManager.ApplyPendingLoad();
@@ -117,7 +121,8 @@ namespace UnityEngine
 				if (script.mAwoken && !script.mDestroyed && script.mGameObject.isLive) script.SendMessageNow(MonoBehaviour.Message.OnApplicationQuit);
 		}
 
-		// For tests: destroys every object at once (OnDisable/OnDestroy are sent), forgets loaded assets, and resets Time, Input, the scene and quit state.
+		// For tests: destroys every object at once (OnDisable/OnDestroy are sent), forgets loaded assets, and resets Time, Input, the GUI, Steam,
+		// the scene and quit state.
 		public static void Clear()
 		{
 			for (int pass = 0; pass < 10 && gameObjects.Count > 0; pass++)
@@ -134,6 +139,8 @@ namespace UnityEngine
 			sQuitSent = false;
 			Time.Reset();
 			Input.Reset();
+			GUI.Reset();
+			Steamworks.SteamAPI.Reset();
 			SceneManager.Reset();
 			Resources.ClearCache();
 			Application.Reset();

@@ -9,7 +9,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		// The messages the frame loop sends. "Reset" is deliberately not one: in this project it is a plain method.
-		internal enum Message { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit }
+		internal enum Message { Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationQuit }
 
 		static readonly string[] sMessageNames = Enum.GetNames(typeof(Message));
 		static Dictionary<Type, MethodInfo[]> sMessageTables = new Dictionary<Type, MethodInfo[]>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -13,19 +12,24 @@ using Xunit;
 /// </summary>
 public class MedalTests : IDisposable
 {
-	private Application.LogCallback reportsHandler;
+	private List<string> log = new List<string>();
+	private Application.LogCallback logHandler;
+
+	public MedalTests()
+	{
+		logHandler = (aMessage, aStack, aType) => log.Add(aMessage);
+		Application.logMessageReceived += logHandler;
+	}
 
 	public void Dispose()
 	{
-		Application.logMessageReceived -= reportsHandler;
+		Application.logMessageReceived -= logHandler;
 	}
 
 	[Fact]
 	public void Job39_MedalIsCountedObtainedOnceShownSavedAndReportedToSteam()
 	{
-		InterfaceScript ui = BootMenu();
-		SteamWrapperHelper steam = SteamUp();
-		List<string> reports = Reports();
+		InterfaceScript ui = BootMenu(aSteam: true);
 
 		// A Man mission won twice, as the mission's end records it.
 		GameData.manOrMonster = "Man";
@@ -35,11 +39,11 @@ public class MedalTests : IDisposable
 
 		Assert.Equal(1, GameData.medalProgression["Medal1"]);
 		Assert.Equal(2, GameData.medalProgression["Medal2"]);
-		Assert.Equal(new[] { "MAN_ACHIEVEMENT_1" }, reports);
+		Assert.Equal(new[] { "MAN_ACHIEVEMENT_1" }, Reports());
 		bool achieved;
 		SteamUserStats.GetAchievement("MAN_ACHIEVEMENT_1", out achieved);
 		Assert.True(achieved);
-		Assert.True(steam.storeStats);
+		Assert.True(GameHost.RunUntil(() => log.Contains("[SteamWrapperHelper] OnAchievementStored(). Achievement 'MAN_ACHIEVEMENT_1' unlocked!"), 1));
 
 		// The overview: page 1 holds the Man's medals, page 2 the Monster's.
 		ui.achievementsPanel.SetActive(true);
@@ -62,7 +66,6 @@ public class MedalTests : IDisposable
 	public void Job39_MoneyMedalKeepsTheHighestTotalUpToItsTarget()
 	{
 		InterfaceScript ui = BootMenu();
-		List<string> reports = Reports();
 		int target = Data.Shared["Medals"].d["Medal7"].d["Data"].i;
 
 		GameData.manMoney = target / 2;
@@ -76,8 +79,8 @@ public class MedalTests : IDisposable
 		ui.UpdateMedals("ManMoney");
 		ui.UpdateMedals("ManMoney");
 		Assert.Equal(target, GameData.medalProgression["Medal7"]);
-		// Reported through SteamWrapper once; Steam is not running, so it goes no further.
-		Assert.Equal(new[] { "MAN_ACHIEVEMENT_7" }, reports);
+		// Reported through SteamWrapper once; SteamManager is off, so it goes no further.
+		Assert.Equal(new[] { "MAN_ACHIEVEMENT_7" }, Reports());
 		bool achieved;
 		SteamUserStats.GetAchievement("MAN_ACHIEVEMENT_7", out achieved);
 		Assert.False(achieved);
@@ -103,63 +106,47 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job48_TesterCallsReachSteamStatsAchievementsAndLeaderboards()
+	public void Job48_InDebugModeCtrlShiftZOpensTheTesterWhoseButtonsReachSteam()
 	{
-		BootMenu();
-		SteamWrapperHelper steam = SteamUp();
+		OpenTester();
 
-		// What the tester's buttons call.
-		SteamWrapper.SetAchievement("MONSTER_ACHIEVEMENT_4");
-		SteamWrapper.SetStat("MAN_STAT_2");
-		SteamWrapper.SetStat("MAN_STAT_2");
+		Click("MONSTER_ACHIEVEMENT_4");
+		bool achieved;
+		SteamUserStats.GetAchievement("MONSTER_ACHIEVEMENT_4", out achieved);
+		Assert.True(achieved);
+		Click("MAN_STAT_2");
+		Click("MAN_STAT_2");
 		int stat;
 		SteamUserStats.GetStat("MAN_STAT_2", out stat);
 		Assert.Equal(2, stat);
-		Assert.Throws<ArgumentException>(() => SteamWrapper.SetStat("NO_STAT"));
 
-		// Each side reads only its own three stats back.
-		SteamUserStats.SetStat("MONSTER_STAT_3", 7);
-		SteamUserStats.SetStat("MAN_STAT_1", 5);
-		SteamWrapper.ShowMonsterStats();
-		Assert.Equal(new[] { 0, 0, 7, 0, 2, 0 }, SteamWrapper.statValues);
-		SteamWrapper.ShowManStats();
-		Assert.Equal(new[] { 0, 0, 7, 5, 2, 0 }, SteamWrapper.statValues);
-
-		SteamWrapper.UploadScoreToLeaderBoard("Man Mission 1", 1000);
-		Assert.Equal(SteamWrapperHelper.Routes.UploadScore, steam.route);
-		Assert.Equal("Man Mission 1", steam.leaderBoardAsString);
-		Assert.Equal(1000, steam.lastScore);
-		SteamWrapper.ShowLeaderBoardScores("Monster Mission 1");
-		Assert.Equal(SteamWrapperHelper.Routes.ShowScores, steam.route);
-
-		// Reset: everything goes, and the stats are asked for again on the next frame.
-		SteamWrapper.ResetAllStats(true);
-		bool achieved;
-		SteamUserStats.GetAchievement("MONSTER_ACHIEVEMENT_4", out achieved);
-		Assert.False(achieved);
-		Assert.False(steam.requestedStats);
+		// Typed over the Man's board and score, whose buttons come first.
+		GUI.Type("Man Mission 1", "Man Mission 7");
 		GameHost.Frames(1);
-		Assert.True(steam.requestedStats);
+		GUI.Type("1000", "1500");
+		Click("Upload score");
+		Assert.Contains("Upload score: 1500 to Leaderboard: Man Mission 7", log);
+		Assert.True(GameHost.RunUntil(() => log.Any(aLine => aLine.StartsWith("[SteamWrapperHelper] OnLeaderboardScoreUploaded(). Result: 1")), 1));
+		Click("Show scores");
+		Assert.True(GameHost.RunUntil(() => log.Contains("[SteamWrapperHelper] OnLeaderboardScoresDownloaded(). Result:True - User: [unknown] - Rank: 1 - Score: 1500"), 1));
 	}
 
 	[Fact]
-	public void Job48_StatsAreStoredAndTheTesterTogglesOnlyOnceStatsArrivedInDebugMode()
+	public void Job48_StatsAreStoredOnceTheyArrivedAndTheTesterTogglesOnlyInDebugMode()
 	{
-		BootMenu();
-		SteamWrapperHelper steam = SteamUp();
+		BootMenu(aSteam: true);
+		SteamWrapperHelper steam = GameObject.Find("_SteamWrapper").GetComponent<SteamWrapperHelper>();
 		SteamWrapper.SetAchievement("MAN_ACHIEVEMENT_2");
 
-		// Until Steam sends the stats nothing is stored and no key works.
-		PressCtrlShiftZ();
+		// Asked for on the first frame, the stats arrive on the next: only then is the achievement stored.
+		GameHost.Frames(1);
 		Assert.True(steam.storeStats);
-		Assert.Null(steam.GetComponent<SteamWrapperTester>());
-
-		// What the UserStatsReceived callback sets (Steam never calls back here).
-		steam.statsAvailable = true;
-		PressCtrlShiftZ();
+		GameHost.Frames(1);
+		Assert.True(steam.statsAvailable);
 		Assert.False(steam.storeStats);
-		Assert.Null(steam.GetComponent<SteamWrapperTester>());
 
+		PressCtrlShiftZ();
+		Assert.Null(steam.GetComponent<SteamWrapperTester>());
 		ProfileManager.settingsData.gameSettings.debugMode = true;
 		PressCtrlShiftZ();
 		Assert.NotNull(steam.GetComponent<SteamWrapperTester>());
@@ -168,14 +155,37 @@ public class MedalTests : IDisposable
 		Assert.Null(steam.GetComponent<SteamWrapperTester>());
 	}
 
+	[Fact]
+	public void Job48_EachSideShowsOnlyItsStatsAndResetAsksForThemAgain()
+	{
+		SteamWrapperHelper steam = OpenTester();
+		SteamUserStats.SetStat("MONSTER_STAT_3", 7);
+		SteamUserStats.SetStat("MAN_STAT_1", 5);
+		Click("Show Monster Stats");
+		Assert.Equal(new[] { 0, 0, 7, 0, 0, 0 }, SteamWrapper.statValues);
+		Click("Show Man Stats");
+		Assert.Equal(new[] { 0, 0, 7, 5, 0, 0 }, SteamWrapper.statValues);
+		Assert.Throws<ArgumentException>(() => SteamWrapper.SetStat("NO_STAT"));
+
+		// Reset: everything goes, and the stats are asked for again on the next frame.
+		Click("MONSTER_ACHIEVEMENT_1");
+		Click("Reset all!!");
+		bool achieved;
+		SteamUserStats.GetAchievement("MONSTER_ACHIEVEMENT_1", out achieved);
+		Assert.False(achieved);
+		Assert.False(steam.requestedStats);
+		GameHost.Frames(1);
+		Assert.True(steam.requestedStats);
+	}
+
 	/// <summary>
-	/// Boots and opens the menu, whose medals overview has one label per medal of a page.
+	/// Boots and opens the menu, whose medals overview has one label per medal of a page; with aSteam
+	/// the SteamManager global is on, so the menu's interface starts Steam.
 	/// </summary>
-	private static InterfaceScript BootMenu()
+	private static InterfaceScript BootMenu(bool aSteam = false)
 	{
 		GameHost.Boot();
-		SteamUserStats.ResetAllStats(true);
-		Array.Clear(SteamWrapper.statValues, 0, SteamWrapper.statValues.Length);
+		GameData.steamManager = aSteam;
 		InterfaceScript ui = MissionScenes.Menu();
 		MedalsOverviewPanel overview = ui.achievementsPanel.AddComponent<MedalsOverviewPanel>();
 		overview.medalLabels = Enumerable.Range(1, 10).Select(i => MissionScenes.Ui(ui.achievementsPanel, "Medal" + i).GetComponent<UILabel>()).ToArray();
@@ -185,33 +195,41 @@ public class MedalTests : IDisposable
 	}
 
 	/// <summary>
-	/// What SteamWrapper.Initialize sets up once SteamAPI.Init() succeeds (Steam never runs here).
+	/// Boots with Steam in debug mode and opens the Steam tester with Ctrl+Shift+Z.
 	/// </summary>
-	private static SteamWrapperHelper SteamUp()
+	private static SteamWrapperHelper OpenTester()
 	{
-		GameObject helperObject = new GameObject("_SteamWrapper");
-		SteamWrapperHelper helper = helperObject.AddComponent<SteamWrapperHelper>();
-		helper.Initialize();
-		typeof(SteamWrapper).GetField("helper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, helper);
-		GameHost.Frames(1);
-		return helper;
+		BootMenu(aSteam: true);
+		ProfileManager.settingsData.gameSettings.debugMode = true;
+		PressCtrlShiftZ();
+		SteamWrapperHelper steam = GameObject.Find("_SteamWrapper").GetComponent<SteamWrapperHelper>();
+		Assert.NotNull(steam.GetComponent<SteamWrapperTester>());
+		return steam;
 	}
 
 	/// <summary>
-	/// The achievements handed to SteamWrapper from now on, in order.
+	/// The achievements handed to SteamWrapper so far, in order.
 	/// </summary>
-	private List<string> Reports()
+	private string[] Reports()
 	{
 		List<string> reports = new List<string>();
-		reportsHandler = (aMessage, aStack, aType) =>
+		foreach (string line in log)
 		{
 			foreach (string prefix in new[] { "[SteamWrapper] SetAchievement(", "[SteamWrapperHelper] SetAchievement(). Achievement: " })
 			{
-				if (aMessage.StartsWith(prefix)) reports.Add(aMessage.Substring(prefix.Length).Split(')')[0]);
+				if (line.StartsWith(prefix)) reports.Add(line.Substring(prefix.Length).Split(')')[0]);
 			}
-		};
-		Application.logMessageReceived += reportsHandler;
-		return reports;
+		}
+		return reports.ToArray();
+	}
+
+	/// <summary>
+	/// Clicks the first button of the immediate-mode GUI with that label.
+	/// </summary>
+	private static void Click(string aLabel)
+	{
+		GUI.Press(aLabel);
+		GameHost.Frames(1);
 	}
 
 	private static void Press(string anAction)
