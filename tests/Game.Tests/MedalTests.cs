@@ -46,7 +46,7 @@ public class MedalTests : IDisposable
 		Assert.True(GameHost.RunUntil(() => log.Contains("[SteamWrapperHelper] OnAchievementStored(). Achievement 'MAN_ACHIEVEMENT_1' unlocked!"), 1));
 
 		// The overview: page 1 holds the Man's medals, page 2 the Monster's.
-		ui.achievementsPanel.SetActive(true);
+		MenuTests.Open(ui, "Achievements");
 		GameHost.Frames(1);
 		UILabel[] labels = ui.achievementsPanel.GetComponent<MedalsOverviewPanel>().medalLabels;
 		Assert.Equal("1 / 1", labels[0].text);

@@ -11,13 +11,14 @@ using UnityEngine;
 public static class MissionScenes
 {
 	/// <summary>
-	/// The Menu scene: an interface whose main menu opens the mission maps, which hold
-	/// Mission1..Mission30 buttons, and the split-screen settings with their start button.
+	/// The Menu scene: an interface whose main menu opens the settings, the achievements, the
+	/// mission maps, which hold Mission1..Mission30 buttons, and the split-screen settings with their
+	/// start button.
 	/// </summary>
 	public static InterfaceScript Menu()
 	{
 		InterfaceScript ui = Interface();
-		foreach (string panel in new[] { "ManMission", "MonsterMission", "SplitscreenSettings" })
+		foreach (string panel in new[] { "Settings", "Achievements", "ManMission", "MonsterMission", "SplitscreenSettings" })
 		{
 			Ui(ui.menuPanel, "Menu" + panel + "Button").AddComponent<UIButton>();
 		}
