@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -89,6 +90,29 @@ public class CheatTests
 		Assert.True(MissionManager.GetMissionProgress(1).manCompleted);
 		Assert.Equal(1, GameData.medalProgression["Medal1"]);
 		Assert.Equal(retroModes + 1, ProfileManager.profileData.profileGameData.unlockedRetroModes.Count);
+	}
+
+	[Theory]
+	[InlineData("Man", "SupplyDrop")]
+	[InlineData("Monster", "Blob")]
+	public void Job42_ThirtyMissionsCheatCompletesAndUnlocksTheSidesThirtyMissionsAndSavesThem(string aSide, string aLastUnlock)
+	{
+		// Back on the menu after a mission, the cheat gives each mission's unlocks as well.
+		StartMission(aSide);
+		Scripts.interfaceScript.OnButton(Scripts.interfaceScript.pausePanel.GetComponent<PausePanel>().centerAnchor.transform.Find("PauseQuitButton").gameObject);
+		GameHost.Frames(1);
+		MissionScenes.Menu();
+		GameHost.Frames(1);
+
+		Tap(KeyCode.T);
+
+		GameHost.Boot(aKeepSave: true);
+		bool man = aSide == "Man";
+		Assert.All(Enumerable.Range(1, 30), i => Assert.True(man ? MissionManager.GetMissionProgress(i).manCompleted : MissionManager.GetMissionProgress(i).monsterCompleted));
+		Assert.Equal(GameData.availableManMissions, man ? GameData.unlockedManMissions : GameData.unlockedMonsterMissions);
+		Assert.Equal(new[] { "Mission1" }, man ? GameData.unlockedMonsterMissions : GameData.unlockedManMissions);
+		Assert.Equal(30, man ? GameData.manMission : GameData.monsterMission);
+		Assert.Contains(aLastUnlock, man ? GameData.unlockedUnits : GameData.unlockedMonsters);
 	}
 
 	[Fact]

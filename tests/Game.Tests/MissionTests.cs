@@ -407,9 +407,9 @@ public class MissionTests
 		UnlockManager.Unlock("NextManMission");
 		Assert.Contains("Mission2", GameData.unlockedManMissions);
 		Assert.Equal(1, GameData.manMission);
-		GameData.mission = 2;
+		GameData.mission = 30;
 		UnlockManager.Unlock("NextManMission");
-		Assert.DoesNotContain("Mission3", GameData.unlockedManMissions);
+		Assert.DoesNotContain("Mission31", GameData.unlockedManMissions);
 		UnlockManager.Unlock("Kong");
 		Assert.DoesNotContain("Kong", GameData.unlockedMonsters);
 
