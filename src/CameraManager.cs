@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using System.Collections.Generic;
 
 /// <summary>
@@ -12,8 +13,7 @@ public static class CameraManager
 	public static GameObject activeCamera;
 	public static CameraScript activeCameraScript;
 	
-	// Graphics settings, kept so cameras added later start with them. The post effects are drawn
-	// from this state by the renderer.
+	// Graphics settings, kept so cameras added later start with them.
 	public static GraphicsSettings.DrawDistances drawDistance = GraphicsSettings.DrawDistances.Far;
 	public static GraphicsSettings.AntiAliasingModes antiAliasing = GraphicsSettings.AntiAliasingModes.Off;
 	public static GraphicsSettings.AOSettings ambientOcclusion = GraphicsSettings.AOSettings.Off;
@@ -21,14 +21,14 @@ public static class CameraManager
 	public static bool bloom = false;
 	public static bool depthOfField = false;
 	public static bool motionBlur = false;
-	public static bool fog = true;
 	
 	// Used by the shakes that give no duration.
 	private static float shakeDuration = 0.3f;
 	
 	/// <summary>
-	/// Creates a camera with its CameraScript, a skybox camera linked to it and, in a level with a
-	/// world ground, the underwater effect. Only the first camera hears (AudioListener).
+	/// Creates a camera with its CameraScript and post effects in the current graphics settings, a
+	/// skybox camera linked to it and, in a level with a world ground, the underwater effect. Only
+	/// the first camera hears (AudioListener).
 	/// </summary>
 	public static GameObject AddCamera()
 	{
@@ -50,6 +50,8 @@ public static class CameraManager
 		camera.clearFlags = CameraClearFlags.Depth;
 		camera.farClipPlane = GetFarClip(drawDistance);
 		if(cameras.Count == 0) cameraObject.AddComponent<AudioListener>();
+		// Each camera draws its post effects from a profile of its own.
+		cameraObject.AddComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
 		CameraScript cameraScript = cameraObject.AddComponent<CameraScript>();
 		
 		GameObject skyBox = new GameObject(cameraObject.name + "SkyBox");
@@ -73,6 +75,7 @@ public static class CameraManager
 			activeCameraScript = cameraScript;
 		}
 		
+		SetPostEffects();
 		SetCameraLayout();
 		return cameraObject;
 	}
@@ -147,6 +150,9 @@ public static class CameraManager
 			GameObject child = GenericFunctionsScript.FindChild(aTarget, targetName);
 			if(child != null) cameraScript.target = child;
 		}
+		// A Man's camera starts behind him: at his spawn, a respawn, back from the introduction or
+		// from a vehicle.
+		if(aTarget != null && aTarget.GetComponent<Man>() != null) cameraScript.ResetNonParentedRotation();
 	}
 	
 	/// <summary>
@@ -340,16 +346,19 @@ public static class CameraManager
 	public static void SetPostAntiAliasing(GraphicsSettings.AntiAliasingModes anAntiAliasing)
 	{
 		antiAliasing = anAntiAliasing;
+		SetPostEffects();
 	}
 	
 	public static void SetBloom(bool aState)
 	{
 		bloom = aState;
+		SetPostEffects();
 	}
 	
 	public static void SetAO(GraphicsSettings.AOSettings anAmbientOcclusion)
 	{
 		ambientOcclusion = anAmbientOcclusion;
+		SetPostEffects();
 	}
 	
 	/// <summary>
@@ -358,6 +367,7 @@ public static class CameraManager
 	public static void SetDepthOfField(bool aState)
 	{
 		depthOfField = aState;
+		SetPostEffects();
 		if(depthOfField) return;
 		
 		RemoveDestroyedCameras();
@@ -372,17 +382,45 @@ public static class CameraManager
 	public static void SetMotionBlur(bool aState)
 	{
 		motionBlur = aState;
+		SetPostEffects();
 	}
 	
 	public static void SetFog(bool aState)
 	{
-		fog = aState;
-		RenderSettings.fog = fog;
+		RenderSettings.fog = aState;
 	}
 	
 	public static void SetRetro(GraphicsSettings.RetroModes aRetroMode)
 	{
 		retroMode = aRetroMode;
+		SetPostEffects();
+	}
+	
+	/// <summary>
+	/// Sets the post effects on every camera's profile, where its drawing reads them, and the retro
+	/// mode on its CameraScript. Anti-aliasing Low, Medium and High are the FXAA presets
+	/// Performance, Default and Quality (the same numbers); ambient occlusion Normal takes 10
+	/// samples, High 16.
+	/// </summary>
+	private static void SetPostEffects()
+	{
+		RemoveDestroyedCameras();
+		foreach(GameObject camera in cameras)
+		{
+			PostProcessingProfile profile = camera.GetComponent<PostProcessingBehaviour>().profile;
+			profile.antialiasing.enabled = antiAliasing != GraphicsSettings.AntiAliasingModes.Off;
+			AntialiasingModel.Settings antialiasingSettings = profile.antialiasing.settings;
+			antialiasingSettings.fxaaSettings.preset = (AntialiasingModel.FxaaPreset)antiAliasing;
+			profile.antialiasing.settings = antialiasingSettings;
+			profile.ambientOcclusion.enabled = ambientOcclusion != GraphicsSettings.AOSettings.Off;
+			AmbientOcclusionModel.Settings ambientOcclusionSettings = profile.ambientOcclusion.settings;
+			ambientOcclusionSettings.sampleCount = ambientOcclusion == GraphicsSettings.AOSettings.High ? AmbientOcclusionModel.SampleCount.High : AmbientOcclusionModel.SampleCount.Medium;
+			profile.ambientOcclusion.settings = ambientOcclusionSettings;
+			profile.bloom.enabled = bloom;
+			profile.depthOfField.enabled = depthOfField;
+			profile.motionBlur.enabled = motionBlur;
+			camera.GetComponent<CameraScript>().retroMode = retroMode;
+		}
 	}
 	
 	private static CameraScript GetCameraScript(GameObject aCamera)

@@ -22,6 +22,8 @@ public class CameraScript : MonoBehaviour
 	internal GameObject skyBoxCamera;
 	// Depth of field focus, eased towards the distance CameraManager.SetFocusDistance gives.
 	internal float focusDistance = 1000f;
+	// The retro effect this camera draws with; CameraManager sets it from the graphics settings.
+	internal GraphicsSettings.RetroModes retroMode;
 	
 	private Camera attachedCamera;
 	// The camera position before the shake is added.
@@ -91,7 +93,8 @@ public class CameraScript : MonoBehaviour
 	
 	/// <summary>
 	/// Turns the pivot to the target's facing and places the camera without easing, e.g. after a
-	/// spawn.
+	/// spawn. A Man faces away from his root's forward (Man.ResetManOnSpawnLocation turns it half
+	/// a turn from the spawn's), so his camera turns half a turn more.
 	/// </summary>
 	public void ResetNonParentedRotation()
 	{
@@ -99,7 +102,7 @@ public class CameraScript : MonoBehaviour
 		if(targetRoot == null) return;
 		
 		Vector3 facing = targetRoot.transform.eulerAngles;
-		mouseSettings.x = facing.y;
+		mouseSettings.x = facing.y + (targetRoot.GetComponent<Man>() != null ? 180f : 0f);
 		mouseSettings.y = Mathf.Clamp(NormalizeAngle(facing.x), mouseSettings.minY, mouseSettings.maxY);
 		
 		pivotRotation = Quaternion.Euler(mouseSettings.y, mouseSettings.x, 0f);
@@ -139,6 +142,10 @@ public class CameraScript : MonoBehaviour
 	{
 		// Without a target (or once it is destroyed) the camera holds still.
 		if(target == null) return;
+		
+		// A Man's camera is placed behind him where he stands now: at his first spawn he is put on
+		// his spawn after his camera setting is given.
+		if(!placed && targetRoot != null && targetRoot.GetComponent<Man>() != null) ResetNonParentedRotation();
 		
 		Transform pivot = follow.cameraTarget.transform;
 		// A caller turned the pivot itself, e.g. to face forward in first person: its rotation

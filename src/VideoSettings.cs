@@ -12,8 +12,8 @@ public class VideoSettings {
     /// Properties the options screen leaves out; rebuilt by UpdateIgnoreList.
     /// </summary>
     [System.NonSerialized] public List<string> ignoreItems = new List<string>();
-    /// <summary>The values offered for resolution, "width" + "x" + "height".</summary>
-    [System.NonSerialized] public List<string> resolutions = new List<string>{"1280x720", "1366x768", "1600x900", "1920x1080", "2560x1440", "3840x2160"};
+    /// <summary>The values offered for resolution, "width" + "x" + "height": the display's modes.</summary>
+    [System.NonSerialized] public List<string> resolutions = new List<string>();
     /// <summary>The values offered for framerate.</summary>
     [System.NonSerialized] public List<string> framerates = new List<string>{"30", "60", "120", "144", "Unlimited"};
 
@@ -23,10 +23,19 @@ public class VideoSettings {
     [SerializeField][ReadOnly] private bool VSync = true;
 
     /// <summary>
-    /// The resolution starts as the screen's own, which is also offered in the list.
+    /// The display's modes are offered once per size, whatever their refresh rates. The
+    /// resolution starts as the screen's own, which is also offered in the list.
     /// </summary>
     public VideoSettings()
     {
+        foreach (UnityEngine.Resolution mode in Screen.resolutions)
+        {
+            string size = mode.width + "x" + mode.height;
+            if (!resolutions.Contains(size))
+            {
+                resolutions.Add(size);
+            }
+        }
         Resolution = Screen.currentResolution.width + "x" + Screen.currentResolution.height;
         if (!resolutions.Contains(Resolution))
         {

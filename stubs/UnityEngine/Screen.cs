@@ -22,18 +22,13 @@ namespace UnityEngine
 		// The desktop's mode, whatever the window size.
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
 
-		public static Resolution[] resolutions
+		// The display's modes, which the host may set; a plain 16:9 display by default.
+		public static Resolution[] resolutions { get; set; } = new Resolution[]
 		{
-			get
-			{
-				return new Resolution[]
-				{
-					new Resolution { width = 1280, height = 720, refreshRate = 60 },
-					new Resolution { width = 1600, height = 900, refreshRate = 60 },
-					new Resolution { width = 1920, height = 1080, refreshRate = 60 }
-				};
-			}
-		}
+			new Resolution { width = 1280, height = 720, refreshRate = 60 },
+			new Resolution { width = 1600, height = 900, refreshRate = 60 },
+			new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+		};
 
 		public static void SetResolution(int aWidth, int aHeight, bool aFullscreen)
 		{

@@ -51,8 +51,9 @@ public class ManTests
 		ground.transform.position = new Vector3(0f, 1f, 0f);
 		ground.transform.localScale = new Vector3(200f, 1f, 200f);
 		new GameObject("ManSpawn1_Dummy");
-		// The man spawns facing the monster's spawn, along +z, where his new camera looks.
-		new GameObject("MonsterSpawn1_Dummy").transform.position = new Vector3(0f, 0f, 90f);
+		// The man spawns facing the monster's spawn, 56 degrees off the z axis, where his new camera
+		// looks.
+		new GameObject("MonsterSpawn1_Dummy").transform.position = new Vector3(90f, 0f, 60f);
 		new GameObject("ManCoin1_Dummy").transform.position = new Vector3(90f, 0f, 90f);
 		GameObject palette = new GameObject("Palette");
 		palette.SetActive(false);
@@ -351,8 +352,10 @@ public class ManTests
 		Man man = StartMan();
 		Vector3 spawn = man.transform.position;
 		Input(man).SetAxis("Move Man Vertical", 1f);
+		Input(man).SetAxis("View Man Horizontal", 1f);
 		GameHost.Frames(20);
 		Input(man).SetAxis("Move Man Vertical", 0f);
+		Input(man).SetAxis("View Man Horizontal", 0f);
 
 		for (int i = 0; i < 3; i++)
 		{
@@ -371,7 +374,10 @@ public class ManTests
 		Assert.True(man.viewportPanel.gameObject.activeSelf);
 		Input(man).SetAxis("Move Man Vertical", 1f);
 		GameHost.Frames(10);
+		// He turned before he died; back on his spawn his camera is behind him again, and he runs
+		// away from it.
 		Assert.True((man.transform.position - spawn).magnitude > 1f);
+		Assert.InRange(Vector3.Angle((man.transform.position - spawn).Flatten(), man.manData.camera.transform.forward.Flatten()), 0f, 1f);
 		Assert.Empty(exceptions);
 	}
 

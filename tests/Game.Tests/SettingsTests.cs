@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
+using UnityEngine.PostProcessing;
 using Xunit;
 
 /// <summary>
@@ -188,9 +189,37 @@ public class SettingsTests
 		GraphicsSettings graphics = ProfileManager.settingsData.graphicsSettings;
 		Assert.Equal(GraphicsSettings.Qualities.Low, graphics.quality);
 		Assert.Equal(GraphicsSettings.DrawDistances.Near, CameraManager.drawDistance);
-		Assert.False(CameraManager.fog);
+		Assert.False(RenderSettings.fog);
 		Assert.Equal(GraphicsSettings.WaterQualities.Low, graphics.waterQuality);
 		Assert.Equal("LOW", ValueText(ui, "Quality"));
+	}
+
+	[Fact]
+	public void Job20_GraphicsEffectsReachEveryCameraAndANewCameraStartsWithThem()
+	{
+		GameHost.Boot();
+		InterfaceScript ui = BuildSettingsScene();
+		CameraManager.AddCamera();
+		OpenSettings(ui);
+		Press(ui, "Navigation/Graphics");
+
+		// Custom, Low, Medium, then High: ambient occlusion High, bloom, depth of field and motion
+		// blur on, the retro mode Default; then anti-aliasing from Off to Low.
+		for (int i = 0; i < 3; i++) Press(ui, "Window/Quality/Value");
+		Press(ui, "Window/Antialiasing/Value");
+		CameraManager.AddCamera();
+
+		Assert.Equal(2, CameraManager.cameras.Count);
+		foreach (GameObject camera in CameraManager.cameras)
+		{
+			PostProcessingProfile profile = camera.GetComponent<PostProcessingBehaviour>().profile;
+			Assert.True(profile.antialiasing.enabled);
+			Assert.Equal(AntialiasingModel.FxaaPreset.Performance, profile.antialiasing.settings.fxaaSettings.preset);
+			Assert.True(profile.ambientOcclusion.enabled);
+			Assert.Equal(AmbientOcclusionModel.SampleCount.High, profile.ambientOcclusion.settings.sampleCount);
+			Assert.True(profile.bloom.enabled && profile.depthOfField.enabled && profile.motionBlur.enabled);
+			Assert.Equal(GraphicsSettings.RetroModes.Default, camera.GetComponent<CameraScript>().retroMode);
+		}
 	}
 
 	[Fact]
@@ -208,9 +237,11 @@ public class SettingsTests
 		Press(ui, "Window/Framerate/Value");
 		Assert.Equal(30, Application.targetFrameRate);
 
+		// The display's modes (the stand-in's 1280x720, 1600x900 and 1920x1080) after its own wrap
+		// to the first.
 		Press(ui, "Window/Resolution/Value");
-		Assert.Equal(2560, Screen.width);
-		Assert.Equal(1440, Data.fullScreenHeight);
+		Assert.Equal(1280, Screen.width);
+		Assert.Equal(720, Data.fullScreenHeight);
 		Press(ui, "Window/Fullscreen/Value");
 		Assert.False(Screen.fullScreen);
 	}
