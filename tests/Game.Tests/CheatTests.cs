@@ -40,8 +40,7 @@ public class CheatTests
 		InterfaceScript ui = BootMenu();
 		if (!aMenuOpen)
 		{
-			ui.menuPanel.SetActive(false);
-			ui.settingsPanel.SetActive(true);
+			MenuTests.Open(ui, "Settings");
 		}
 
 		Type(someFrames);
@@ -121,7 +120,7 @@ public class CheatTests
 		InterfaceScript ui = BootMenu();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
 		ui.achievementsPanel.AddComponent<MedalsOverviewPanel>().medalLabels = new UILabel[0];
-		ui.achievementsPanel.SetActive(true);
+		MenuTests.Open(ui, "Achievements");
 		List<string> units = GameData.unlockedUnits;
 
 		Tap(KeyCode.Alpha7);
@@ -298,9 +297,8 @@ public class CheatTests
 		InterfaceScript menu = BootMenu();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
 		GameObject missionPanel = aSide == "Man" ? menu.manMissionPanel : menu.monsterMissionPanel;
-		missionPanel.SetActive(true);
-		GameHost.Frames(1);
-		menu.OnButton(missionPanel.GetComponent<MissionPanel>().map.transform.Find("Mission1").gameObject);
+		MenuTests.Open(menu, aSide + "Mission");
+		MenuTests.Click(missionPanel.GetComponent<MissionPanel>().map.transform.Find("Mission1").gameObject);
 		GameHost.Frames(1);
 		MissionScenes.PrefabPart(Resources.Load<GameObject>("Prefabs/MenuSetting/CityIconsRenderCams_Prefab"), "NorthCamera_Dummy", typeof(Camera));
 		MissionScenes.PrefabChildren("Man/Weapons/ManShotgun_Prefab", "MuzzleFlash_Dummy");

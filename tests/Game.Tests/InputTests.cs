@@ -25,22 +25,6 @@ public class InputTests
 		return ui;
 	}
 
-	/// <summary>
-	/// A split-screen match started from its button on the menu: its level hands out the players,
-	/// the Man's first, then the Monster's.
-	/// </summary>
-	private static void StartSplitscreen()
-	{
-		InterfaceScript menu = MissionScenes.Menu();
-		GameHost.Frames(1);
-		menu.StartMenu();
-		MenuTests.Open(menu, "SplitscreenSettings");
-		MenuTests.Click(menu.splitscreenSettingsPanel.transform.Find("SplitscreenSettingsStartButton").gameObject);
-		GameHost.Frames(1);
-		MissionScenes.Level();
-		GameHost.Frames(2);
-	}
-
 	[Fact]
 	public void Job49_AConnectedJoystickDrivesTheMenuAndHidesTheCursor()
 	{
@@ -129,7 +113,10 @@ public class InputTests
 	{
 		GameHost.Boot();
 		Joystick pad = ReInput.ConnectJoystick("Pad");
-		StartSplitscreen();
+		MissionTests.StartSplitscreen();
+		// The level hands out the players, the Man's first, then the Monster's.
+		MissionScenes.Level();
+		GameHost.Frames(2);
 		Player man = InputManager.player1;
 		Player monster = InputManager.player2;
 		// Player 1 on Auto and player 2 on the keyboard: the one pad goes to player 1.

@@ -32,6 +32,19 @@ public class MissionTests
 	}
 
 	/// <summary>
+	/// On the menu, the split-screen settings' start button loads the level of a new series.
+	/// </summary>
+	internal static void StartSplitscreen()
+	{
+		InterfaceScript menu = MissionScenes.Menu();
+		GameHost.Frames(1);
+		menu.StartMenu();
+		MenuTests.Open(menu, "SplitscreenSettings");
+		MenuTests.Click(menu.splitscreenSettingsPanel.transform.Find("SplitscreenSettingsStartButton").gameObject);
+		GameHost.Frames(1);
+	}
+
+	/// <summary>
 	/// Picks the mission and plays until it is running (after the monster's introduction).
 	/// </summary>
 	private static void PlayMission(string aSide)
@@ -319,16 +332,12 @@ public class MissionTests
 	public void SplitScreenSeriesGivesEachPlayerAViewAndNamesTheWinnerAfterTheLastMatch()
 	{
 		GameHost.Boot();
-		InterfaceScript ui = MissionScenes.Menu();
-		GameHost.Frames(1);
-		ui.StartMenu();
 		SplitscreenSettings settings = ProfileManager.settingsData.splitscreenSettings;
 		settings.splitScreenView = SplitscreenSettings.SplitScreenViews.Horizontal;
 		settings.splitScreenBestOutOf = "3";
-		MenuTests.Open(ui, "SplitscreenSettings");
-		MenuTests.Click(ui.splitscreenSettingsPanel.transform.Find("SplitscreenSettingsStartButton").gameObject);
-		GameHost.Frames(1);
+		StartSplitscreen();
 		Assert.True(GameData.localMultiplayer);
+		InterfaceScript ui;
 
 		// The monster dies in the first and third matches, the man in the second.
 		foreach (string result in new[] { "DeathMonster", "DeathMan", "DeathMonster" })
@@ -392,7 +401,7 @@ public class MissionTests
 		Application.logMessageReceived += onLog;
 		TestManager.Initialize();
 		MissionScenes.Menu().StartGenerator();
-		foreach (int mission in new[] { 1, 2 })
+		foreach (int mission in new[] { 1, 2, 3 })
 		{
 			GameHost.Frames(1);
 			MissionScenes.Level();

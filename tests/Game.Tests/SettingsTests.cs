@@ -34,7 +34,6 @@ public class SettingsTests
 		ui.settingsPanel.AddComponent<SettingsPanel>();
 		MenuTests.Child(ui.settingsPanel, "Navigation", true);
 		MenuTests.Child(ui.settingsPanel, "Window", true);
-		MenuTests.Button(ui.settingsPanel, "SettingsBackButton");
 		MenuTests.Button(ui.settingsPanel, "SettingsCategoryPreviousButton");
 		MenuTests.Button(ui.settingsPanel, "SettingsCategoryNextButton");
 		GameHost.Frames(1);
@@ -43,7 +42,8 @@ public class SettingsTests
 
 	private static void OpenSettings(InterfaceScript aUI)
 	{
-		aUI.settingsPanel.SetActive(true);
+		aUI.StartMenu();
+		MenuTests.Open(aUI, "Settings");
 		GameHost.Frames(2);
 	}
 
@@ -370,9 +370,11 @@ public class SettingsTests
 	public void Job19_SplitScreenViewLaysOutThePlayersCameras()
 	{
 		GameHost.Boot();
-		GameData.localMultiplayer = true;
-		Camera man = CameraManager.AddCamera().GetComponent<Camera>();
-		Camera monster = CameraManager.AddCamera().GetComponent<Camera>();
+		MissionTests.StartSplitscreen();
+		MissionScenes.Level();
+		Assert.True(GameHost.RunUntil(() => MissionManager.missionActive, 20));
+		Camera man = CharacterManager.characters[0].camera.GetComponent<Camera>();
+		Camera monster = CharacterManager.characters[1].camera.GetComponent<Camera>();
 		Assert.Equal(new Rect(0f, 0.5f, 1f, 0.5f), man.rect);
 
 		ProfileManager.settingsData.splitscreenSettings.splitScreenView = SplitscreenSettings.SplitScreenViews.Vertical;
