@@ -167,13 +167,12 @@ public class InterfaceScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Leaving the level clears the mission's managers. Pause and time scale are reset for the next
-	/// scene.
+	/// Pause and time scale are reset for the next scene; the level's LevelScript clears the
+	/// mission's managers once the level is gone.
 	/// </summary>
 	private void LoadScene(string aScene)
 	{
 		Debug.Log("[InterfaceScript] LoadScene: " + aScene);
-		if (Data.scene == "Level") MissionManager.FullReset();
 		Data.pause = false;
 		Data.pausingAllowed = false;
 		Time.timeScale = 1;

@@ -30,6 +30,14 @@ public class LevelScript : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Leaving the level clears the mission's managers, now that the level's objects are gone.
+	/// </summary>
+	void OnDestroy()
+	{
+		MissionManager.FullReset();
+	}
+
+	/// <summary>
 	/// Time stands still while paused. The game panel is hidden so the input manager frees the
 	/// cursor for the pause panel.
 	/// </summary>

@@ -34,7 +34,7 @@ public class CityTests
 
 	/// <summary>
 	/// The level scene of mission 1 for a side, with the palette the scene holds and the prefabs the
-	/// city's jobs load (civilians, gibs, the building's destruction emitter), run until the mission
+	/// city's jobs load (gibs, the building's destruction emitter), run until the mission
 	/// is on. A Man mission gets the AI monster only when asked; a church can stand in the city; the
 	/// profile can have only an attack unlocked that the monster (the Browser) can't use.
 	/// </summary>
@@ -48,12 +48,6 @@ public class CityTests
 		GameData.AIActive = false;
 		MissionScenes.PrefabPart(MissionScenes.PrefabChildren("Effects/BuildingDestructionEmitter_PS"), "", typeof(ParticleSystem));
 		MissionScenes.PrefabPart(MissionScenes.PrefabChildren("Effects/Misc/Gib_Prefab"), "", typeof(Rigidbody));
-		MissionScenes.PrefabPart(MissionScenes.PrefabChildren("Civilians/CivilianProxy"), "", typeof(Default), typeof(Rigidbody));
-		for (int i = 1; i <= 9; i++)
-		{
-			GameObject civilian = MissionScenes.PrefabPart(MissionScenes.PrefabChildren("Civilians/Civilian" + i + "_Prefab"), "", typeof(Animation));
-			MissionScenes.PrefabPart(civilian, "Civilian" + i, typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-		}
 		GameObject palette = new GameObject("Palette");
 		palette.SetActive(false);
 		palette.AddComponent<PaletteScript>().palette = new Palette();

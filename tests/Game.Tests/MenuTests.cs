@@ -33,6 +33,8 @@ public class MenuTests
 		ui.resultsPanel = Child(root, "ResultsPanel", false);
 		ui.gameOverPanel = Child(root, "GameOverPanel", false);
 		ui.unlockPanel = Child(root, "UnlockPanel", false);
+		ui.debugPanel = Child(root, "DebugPanel", false);
+		ui.fpsPanel = Child(root, "FPSPanel", false);
 		ui.fadePanel = Child(root, "FadePanel", true);
 		Child(ui.fadePanel, "FadeCircleIn", false).AddComponent<TweenAlpha>();
 		ui.background = Child(root, "Background", true);

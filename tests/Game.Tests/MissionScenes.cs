@@ -66,6 +66,13 @@ public static class MissionScenes
 		PrefabPart(man, "Body/Man_Head", typeof(MeshRenderer));
 		PrefabChildren("Man/Weapons/ManGun_Prefab", "MuzzleFlash_Dummy");
 		MonsterPrefabs("Zilla");
+		// The civilians that leave the buildings.
+		PrefabPart(PrefabChildren("Civilians/CivilianProxy"), "", typeof(Default), typeof(Rigidbody));
+		for (int i = 1; i <= 9; i++)
+		{
+			GameObject civilian = PrefabPart(PrefabChildren("Civilians/Civilian" + i + "_Prefab"), "", typeof(Animation));
+			PrefabPart(civilian, "Civilian" + i, typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+		}
 		// The pop-ups of the viewport's pick-ups.
 		foreach (GameObject pickUp in new[] { Resources.Load<GameObject>("Prefabs/2D/PickUpBig"), xResources.Load<GameObject>("Prefabs/2D/PickUp") })
 		{
