@@ -1,19 +1,11 @@
-// Stand-in for NGUI's widget containers (UIWidgetContainer, UIGrid, UIButtonColor, UIButton; NGUI not rebuilt): buttons only exist as types; an enabled UIGrid lays its active children out in one row on its next Update and switches itself off.
+// Stand-in for NGUI's widget containers (UIGrid, UIButton; NGUI not rebuilt): buttons only exist as types; an enabled UIGrid lays its active children out in one row on its next Update and switches itself off.
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
+public class UIButton : MonoBehaviour
 {
 }
 
-public class UIButtonColor : UIWidgetContainer
-{
-}
-
-public class UIButton : UIButtonColor
-{
-}
-
-public class UIGrid : UIWidgetContainer
+public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
 

@@ -43,12 +43,6 @@ public class UIWidget : UIRect
 		set { mWidth = value < 2 ? 2 : value; }
 	}
 
-	public int height
-	{
-		get { return mHeight; }
-		set { mHeight = value < 2 ? 2 : value; }
-	}
-
 	/// <summary>
 	/// Left, bottom, right, top edges relative to the pivot, which is the centre.
 	/// </summary>

@@ -314,11 +314,6 @@ namespace Rewired
 				{
 				}
 
-				public IEnumerable<ControllerMap> GetAllMaps()
-				{
-					return mapList.AsReadOnly();
-				}
-
 				public void AddMap(Controller aController, ControllerMap aMap, bool anEnabled)
 				{
 					if (aMap == null)

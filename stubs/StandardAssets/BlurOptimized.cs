@@ -4,11 +4,7 @@ using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects
 {
-	public class PostEffectsBase : MonoBehaviour
-	{
-	}
-
-	public class BlurOptimized : PostEffectsBase
+	public class BlurOptimized : MonoBehaviour
 	{
 	}
 }

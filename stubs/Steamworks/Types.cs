@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET's handle structs, callback structs and enums (Steam not rebuilt): plain values with the fields the callers read; handles print their number as Steamworks.NET does.
+// Stand-in for Steamworks.NET's handle structs, callback structs and enums (Steam not rebuilt): plain values with the fields the callers read; a leaderboard handle prints its number as Steamworks.NET does.
 namespace Steamworks
 {
 	public struct AppId_t
@@ -9,26 +9,10 @@ namespace Steamworks
 		{
 			m_AppId = aValue;
 		}
-
-		public override string ToString()
-		{
-			return m_AppId.ToString();
-		}
 	}
 
 	public struct CSteamID
 	{
-		public ulong m_SteamID;
-
-		public CSteamID(ulong aValue)
-		{
-			m_SteamID = aValue;
-		}
-
-		public override string ToString()
-		{
-			return m_SteamID.ToString();
-		}
 	}
 
 	public struct CGameID
@@ -44,11 +28,6 @@ namespace Steamworks
 		{
 			return aGameId.m_GameID;
 		}
-
-		public override string ToString()
-		{
-			return m_GameID.ToString();
-		}
 	}
 
 	public struct SteamAPICall_t
@@ -58,11 +37,6 @@ namespace Steamworks
 		public SteamAPICall_t(ulong aValue)
 		{
 			m_SteamAPICall = aValue;
-		}
-
-		public override string ToString()
-		{
-			return m_SteamAPICall.ToString();
 		}
 	}
 
@@ -79,11 +53,6 @@ namespace Steamworks
 	public struct SteamLeaderboardEntries_t
 	{
 		public ulong m_SteamLeaderboardEntries;
-
-		public override string ToString()
-		{
-			return m_SteamLeaderboardEntries.ToString();
-		}
 	}
 
 	public enum EResult

@@ -22,11 +22,7 @@ namespace UnityEngine
 		ClampForever = 8
 	}
 
-	public class TrackedReference
-	{
-	}
-
-	public class AnimationState : TrackedReference
+	public class AnimationState
 	{
 		internal readonly Animation owner;
 		private float m_Time;
@@ -45,8 +41,8 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; } = WrapMode.Default;
 
 		public float time { get { owner.Sync(); return m_Time; } set { owner.Sync(); m_Time = value; } }
-		public float normalizedTime { get { return time / length; } set { time = value * length; } }
-		public bool enabled { get { owner.Sync(); return m_Enabled; } set { owner.Sync(); m_Enabled = value; } }
+		public float normalizedTime { get { return time / length; } }
+		public bool enabled { get { owner.Sync(); return m_Enabled; } }
 
 		// Moves the time on; a Once clip stops and rewinds at its end, the others run on.
 		internal void Advance(float aDeltaTime)
@@ -118,11 +114,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string aName)
-		{
-			return this[aName].enabled;
-		}
-
 		// All clips are on one layer, so both modes stop the others. A state already playing is not rewound.
 		public bool Play(string aName, PlayMode aMode = PlayMode.StopSameLayer)
 		{
@@ -142,29 +133,10 @@ namespace UnityEngine
 			Play(aName, aMode);
 		}
 
-		// Plays the clip alongside the others.
-		public void Blend(string aName, float aTargetWeight = 1f, float aFadeLength = 0.3f)
-		{
-			Sync();
-			this[aName].Start(aTargetWeight);
-		}
-
 		public void Stop()
 		{
 			Sync();
 			foreach (AnimationState state in states) { state.Halt(); }
-		}
-
-		public void Stop(string aName)
-		{
-			Sync();
-			this[aName].Halt();
-		}
-
-		public void Rewind()
-		{
-			Own();
-			foreach (AnimationState state in states) { state.time = 0f; }
 		}
 
 		// Poses the model at the current times; there is no model to pose.

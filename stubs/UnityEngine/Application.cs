@@ -1,16 +1,9 @@
-// Stand-in for Unity's Application (engine not rebuilt): paths, log events, quit/URL requests recorded for the host, settings kept.
+// Stand-in for Unity's Application (engine not rebuilt): paths, log events, quit requests recorded for the host, settings kept.
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		LinuxPlayer = 13
-	}
-
 	public static class Application
 	{
 		public delegate void LogCallback(string aCondition, string aStackTrace, LogType aType);
@@ -19,14 +12,11 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceivedThreaded;
 
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static string version { get { return "1.0"; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 
-		// Host-facing: set by Quit() and OpenURL(); the host stops when quitRequested is true.
+		// Host-facing: set by Quit(); the host stops when quitRequested is true.
 		public static bool quitRequested { get; private set; }
-		public static string openedURL { get; private set; }
 
 		// GAME_PERSISTENT_DATA_PATH if set, else ~/.local/share/Game; created on first use.
 		public static string persistentDataPath
@@ -46,10 +36,8 @@ namespace UnityEngine
 
 		// Scenes are not written; every level counts as loadable.
 		public static bool CanStreamedLevelBeLoaded(int aLevelIndex) { return true; }
-		public static bool CanStreamedLevelBeLoaded(string aLevelName) { return true; }
 
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string anUrl) { openedURL = anUrl; }
 
 		internal static void RaiseLog(string aCondition, string aStackTrace, LogType aType)
 		{
@@ -62,7 +50,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			quitRequested = false;
-			openedURL = null;
 			targetFrameRate = -1;
 			runInBackground = false;
 		}

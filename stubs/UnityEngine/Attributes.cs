@@ -1,4 +1,4 @@
-// Stand-in for Unity's script attributes (engine not rebuilt): inspector hints carry their values only; RequireComponent is honoured by AddComponent.
+// Stand-in for Unity's script attributes (engine not rebuilt): inspector hints only; RequireComponent is honoured by AddComponent.
 using System;
 
 namespace UnityEngine
@@ -14,43 +14,25 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-
-		public HeaderAttribute(string aHeader) { header = aHeader; }
+		public HeaderAttribute(string aHeader) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
-		public RangeAttribute(float aMin, float aMax)
-		{
-			min = aMin;
-			max = aMax;
-		}
+		public RangeAttribute(float aMin, float aMax) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type aRequiredComponent) { m_Type0 = aRequiredComponent; }
-
-		public RequireComponent(Type aRequiredComponent, Type aRequiredComponent2)
-		{
-			m_Type0 = aRequiredComponent;
-			m_Type1 = aRequiredComponent2;
-		}
 	}
 }

@@ -1,9 +1,7 @@
 // Stand-in for Unity's Bounds (engine not rebuilt): an axis-aligned box (center, extents) with Contains, Encapsulate, Expand, Intersects, ClosestPoint, SqrDistance.
-using System;
-
 namespace UnityEngine
 {
-	public struct Bounds : IEquatable<Bounds>
+	public struct Bounds
 	{
 		private Vector3 m_Center;
 		private Vector3 m_Extents;
@@ -14,11 +12,11 @@ namespace UnityEngine
 			m_Extents = aSize * 0.5f;
 		}
 
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+		public Vector3 center { get { return m_Center; } }
+		public Vector3 size { get { return m_Extents * 2f; } }
+		public Vector3 extents { get { return m_Extents; } }
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
 
 		public void SetMinMax(Vector3 aMin, Vector3 aMax)
 		{
@@ -35,13 +33,6 @@ namespace UnityEngine
 
 		public void Encapsulate(Vector3 aPoint) { SetMinMax(Vector3.Min(min, aPoint), Vector3.Max(max, aPoint)); }
 
-		public void Encapsulate(Bounds aBounds)
-		{
-			Encapsulate(aBounds.min);
-			Encapsulate(aBounds.max);
-		}
-
-		public void Expand(float anAmount) { m_Extents += new Vector3(anAmount, anAmount, anAmount) * 0.5f; }
 		public void Expand(Vector3 anAmount) { m_Extents += anAmount * 0.5f; }
 
 		public bool Intersects(Bounds aBounds)
@@ -59,14 +50,5 @@ namespace UnityEngine
 		}
 
 		public float SqrDistance(Vector3 aPoint) { return (ClosestPoint(aPoint) - aPoint).sqrMagnitude; }
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-
-		public bool Equals(Bounds anOther) { return m_Center.Equals(anOther.m_Center) && m_Extents.Equals(anOther.m_Extents); }
-		public override bool Equals(object anOther) { return anOther is Bounds && Equals((Bounds)anOther); }
-		public override int GetHashCode() { return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2); }
-
-		public override string ToString() { return "Center: " + m_Center.ToString() + ", Extents: " + m_Extents.ToString(); }
 	}
 }

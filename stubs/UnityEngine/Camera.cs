@@ -35,7 +35,7 @@ namespace UnityEngine
 		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
-		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+		public RenderingPath renderingPath { get; } = RenderingPath.UsePlayerSettings;
 
 		// The player settings' path is forward rendering.
 		public RenderingPath actualRenderingPath
@@ -102,12 +102,6 @@ namespace UnityEngine
 			return new Vector3(0.5f + local.x / (2f * halfWidth), 0.5f + local.y / (2f * halfHeight), local.z);
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 aPosition)
-		{
-			Vector3 viewport = WorldToViewportPoint(aPosition);
-			return new Vector3(Screen.width * rect.x + viewport.x * pixelWidth, Screen.height * rect.y + viewport.y * pixelHeight, viewport.z);
-		}
-
 		// z is the distance in front of the camera.
 		public Vector3 ViewportToWorldPoint(Vector3 aPosition)
 		{
@@ -115,11 +109,6 @@ namespace UnityEngine
 			float halfWidth = halfHeight * aspect;
 			Vector3 local = new Vector3((aPosition.x - 0.5f) * 2f * halfWidth, (aPosition.y - 0.5f) * 2f * halfHeight, aPosition.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 aPosition)
-		{
-			return ViewportToWorldPoint(ScreenToViewport(aPosition));
 		}
 
 		// From the near clip plane, through the point.

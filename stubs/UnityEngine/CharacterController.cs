@@ -19,7 +19,7 @@ namespace UnityEngine
 		public Vector3 center { get; set; } = Vector3.zero;
 		public float slopeLimit { get; set; } = 45f;
 		public float stepOffset { get; set; } = 0.3f;
-		public float skinWidth { get; set; } = 0.08f;
+		public float skinWidth { get; } = 0.08f;
 
 		public Vector3 velocity { get; private set; }
 		public bool isGrounded { get; private set; }

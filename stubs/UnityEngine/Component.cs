@@ -14,16 +14,11 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
-		public bool CompareTag(string aTag) { return mGameObject.tag == aTag; }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type aType) { return mGameObject.GetComponent(aType); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type aType) { return mGameObject.GetComponents(aType); }
-		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool anIncludeInactive) { return mGameObject.GetComponentInChildren<T>(anIncludeInactive); }
-		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool anIncludeInactive) { return mGameObject.GetComponentsInChildren<T>(anIncludeInactive); }
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 	}
@@ -43,8 +38,5 @@ namespace UnityEngine
 				MonoBehaviour script = this as MonoBehaviour;
 				if ((object)script != null) script.OnEnabledChanged();
 			}
-		}
-
-		public bool isActiveAndEnabled { get { return mEnabled && (object)mGameObject != null && mGameObject.isLive; } }
-	}
+		}	}
 }

@@ -1,23 +1,15 @@
-// Stand-in for Unity's coroutine types (engine not rebuilt): Coroutine, YieldInstruction, WaitForSeconds (scaled), WaitForSecondsRealtime, WaitForEndOfFrame.
+// Stand-in for Unity's coroutine types (engine not rebuilt): Coroutine, WaitForSeconds (scaled), WaitForSecondsRealtime.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal float mSeconds;
 
 		public WaitForSeconds(float aSeconds) { mSeconds = aSeconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
 	}
 
 	// Yielded like a nested IEnumerator: the coroutine waits while keepWaiting is true.
@@ -36,8 +28,6 @@ namespace UnityEngine
 
 		public WaitForSecondsRealtime(float aTime) { mSeconds = aTime; }
 
-		public float waitTime { get { return mSeconds; } set { mSeconds = value; } }
-
 		// Counted from the first check, i.e. from the moment it is yielded.
 		public override bool keepWaiting
 		{
@@ -51,10 +41,9 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour mOwner;
-		internal IEnumerator mRoutine;
 		internal string mName;
 		internal bool mDone;
 		// Nested IEnumerators (yield return SomeRoutine()) run inside this coroutine.
@@ -66,17 +55,15 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour anOwner, IEnumerator aRoutine, string aName)
 		{
 			mOwner = anOwner;
-			mRoutine = aRoutine;
 			mName = aName;
 			mStack.Add(aRoutine);
 		}
 
-		// Whether the yielded instruction lets it go on now; end-of-frame waits are only met in the end-of-frame pass.
-		internal bool IsReady(bool anEndOfFrame)
+		// Whether the yielded instruction lets it go on now.
+		internal bool IsReady()
 		{
 			if (mDone) return false;
-			if (mWait is WaitForEndOfFrame) return anEndOfFrame;
-			if (anEndOfFrame || Time.frameCount == mLastStepFrame) return false;
+			if (Time.frameCount == mLastStepFrame) return false;
 			if (mWait is WaitForSeconds) return Time.time >= mResumeTime;
 			if (mWait is Coroutine) return ((Coroutine)mWait).mDone;
 			return true;

@@ -17,10 +17,7 @@ namespace UnityEngine
 		public static void Log(object aMessage) { Write(aMessage, LogType.Log, string.Empty); }
 		public static void Log(object aMessage, Object aContext) { Write(aMessage, LogType.Log, string.Empty); }
 		public static void LogWarning(object aMessage) { Write(aMessage, LogType.Warning, string.Empty); }
-		public static void LogWarning(object aMessage, Object aContext) { Write(aMessage, LogType.Warning, string.Empty); }
 		public static void LogError(object aMessage) { Write(aMessage, LogType.Error, string.Empty); }
-		public static void LogError(object aMessage, Object aContext) { Write(aMessage, LogType.Error, string.Empty); }
-		public static void LogException(Exception anException) { LogException(anException, null); }
 
 		public static void LogException(Exception anException, Object aContext)
 		{

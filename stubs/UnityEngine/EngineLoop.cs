@@ -19,7 +19,7 @@ namespace UnityEngine
 		public static void Frame() { Frame(1f / 60f); }
 
 		// One frame: time, input edges, Start, FixedUpdate, trigger messages, mouse events, Steam's callbacks, Update, coroutines and invokes,
-		// LateUpdate, OnGUI, end-of-frame coroutines, then the destroys and the scene load that are due.
+		// LateUpdate, OnGUI, then the destroys and the scene load that are due.
 		public static void Frame(float aDeltaTime)
 		{
 			Time.Advance(aDeltaTime);
@@ -36,12 +36,11 @@ namespace UnityEngine
 			// Steam's callback pump: nothing in the game calls SteamAPI.RunCallbacks, so the frame does.
 			Steamworks.SteamAPI.RunCallbacks();
 			Send(MonoBehaviour.Message.Update);
-			RunCoroutines(false);
+			RunCoroutines();
 			RunInvokes();
 			Send(MonoBehaviour.Message.LateUpdate);
 			Send(MonoBehaviour.Message.OnGUI);
 			GUI.Reset();
-			RunCoroutines(true);
 			RunDestroys();
 			SceneManager.ApplyPendingLoad();
 			gameObjects.RemoveAll(g => g.mDestroyed);
@@ -70,13 +69,13 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunCoroutines(bool anEndOfFrame)
+		static void RunCoroutines()
 		{
 			foreach (Coroutine coroutine in coroutines.ToArray())
 			{
 				if (coroutine.mDone) continue;
 				if (coroutine.mOwner.mDestroyed || !coroutine.mOwner.mGameObject.isLive) coroutine.mDone = true;
-				else if (coroutine.IsReady(anEndOfFrame)) coroutine.Step();
+				else if (coroutine.IsReady()) coroutine.Step();
 			}
 		}
 

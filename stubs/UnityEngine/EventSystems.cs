@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems (engine not rebuilt): no pointer input reaches the UI; an EventTrigger
-// holds its entries, whose callbacks call their listeners when invoked.
+// holds its entries and their callbacks.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -15,10 +15,6 @@ namespace UnityEngine.EventSystems
 	}
 
 	public class BaseEventData
-	{
-	}
-
-	public abstract class UIBehaviour : MonoBehaviour
 	{
 	}
 
@@ -43,7 +39,6 @@ namespace UnityEngine.EventSystems
 				if (m_Delegates == null) { m_Delegates = new List<Entry>(); }
 				return m_Delegates;
 			}
-			set { m_Delegates = value; }
 		}
 	}
 }

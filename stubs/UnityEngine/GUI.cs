@@ -17,7 +17,7 @@ namespace UnityEngine
 
 	public class GUIStyle
 	{
-		public GUIStyleState normal { get; set; } = new GUIStyleState();
+		public GUIStyleState normal { get; } = new GUIStyleState();
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
 	}
@@ -33,8 +33,8 @@ namespace UnityEngine
 
 		public static Event current { get { return currentEvent; } }
 
-		public KeyCode keyCode { get; set; } = KeyCode.None;
-		public char character { get; set; }
+		public KeyCode keyCode { get; } = KeyCode.None;
+		public char character { get; }
 		public bool used { get; private set; }
 
 		public void Use()

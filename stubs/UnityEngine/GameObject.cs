@@ -46,7 +46,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool CompareTag(string aTag) { return tag == aTag; }
 
 		// ---- activation ----
 
@@ -101,8 +100,7 @@ namespace UnityEngine
 				return null;
 			}
 			foreach (RequireComponent require in aType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type required in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-					if (required != null && GetComponent(required) == null) AddComponent(required);
+				if (GetComponent(require.m_Type0) == null) AddComponent(require.m_Type0);
 			Component component = AddComponentSilently(aType);
 			MonoBehaviour script = component as MonoBehaviour;
 			if ((object)script != null && isLive) script.OnActivated();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's legacy Input (engine not rebuilt): keyboard, mouse and virtual-button state set by the host or a test; down/up edges per frame.
+// Stand-in for Unity's legacy Input (engine not rebuilt): keyboard and mouse state set by the host or a test (nothing sets the virtual buttons); down/up edges per frame.
 using System;
 using System.Collections.Generic;
 
@@ -60,7 +60,6 @@ namespace UnityEngine
 		// ---- host-facing setters (take effect at the next frame) ----
 
 		public static void SetKey(KeyCode aKey, bool aHeld) { Set(sKeys, aKey, aHeld); }
-		public static void SetButton(string aButtonName, bool aHeld) { Set(sButtons, aButtonName, aHeld); }
 		public static void SetMouseButton(int aButton, bool aHeld) { Set(sMouse, aButton, aHeld); }
 		public static void SetInputString(string aTyped) { sTypedSinceLastFrame = aTyped ?? string.Empty; }
 
@@ -112,14 +111,11 @@ namespace UnityEngine
 
 		public static bool GetButton(string aButtonName) { return sButtonsBefore.Contains(aButtonName); }
 		public static bool GetButtonDown(string aButtonName) { return sButtonsDown.Contains(aButtonName); }
-		public static bool GetButtonUp(string aButtonName) { return sButtonsUp.Contains(aButtonName); }
 
 		public static bool GetMouseButton(int aButton) { return sMouseBefore.Contains(aButton); }
 		public static bool GetMouseButtonDown(int aButton) { return sMouseDown.Contains(aButton); }
-		public static bool GetMouseButtonUp(int aButton) { return sMouseUp.Contains(aButton); }
 
 		public static bool anyKey { get { return sKeysBefore.Count > 0 || sButtonsBefore.Count > 0 || sMouseBefore.Count > 0; } }
-		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sButtonsDown.Count > 0 || sMouseDown.Count > 0; } }
 
 		static Dictionary<string, KeyCode> sKeyNames;
 

@@ -15,8 +15,6 @@ namespace UnityEngine
 
 		private int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask aMask) { return aMask.m_Mask; }
 
 		public static implicit operator LayerMask(int aValue)
@@ -42,17 +40,6 @@ namespace UnityEngine
 		{
 			if (aLayer < 0 || aLayer >= layerNames.Length) { return ""; }
 			return layerNames[aLayer];
-		}
-
-		public static int GetMask(params string[] someLayerNames)
-		{
-			int mask = 0;
-			foreach (string layerName in someLayerNames)
-			{
-				int layer = NameToLayer(layerName);
-				if (layer != -1) { mask |= 1 << layer; }
-			}
-			return mask;
 		}
 	}
 }

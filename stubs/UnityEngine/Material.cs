@@ -89,13 +89,6 @@ namespace UnityEngine
 		public Texture GetTexture(string aName) { return GetTexture(Shader.PropertyToID(aName)); }
 		public Texture GetTexture(int anId) { Texture value; textures.TryGetValue(anId, out value); return value; }
 
-		// True once the property was set (the shader sources are not read).
-		public bool HasProperty(string aName)
-		{
-			int id = Shader.PropertyToID(aName);
-			return colors.ContainsKey(id) || floats.ContainsKey(id) || textures.ContainsKey(id);
-		}
-
 		private static Dictionary<int, T> With<T>(Dictionary<int, T> aSource, int anId, T aValue)
 		{
 			Dictionary<int, T> copy = new Dictionary<int, T>(aSource);

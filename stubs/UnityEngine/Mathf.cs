@@ -13,9 +13,7 @@ namespace UnityEngine
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Atan(float f) { return (float)Math.Atan(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int aValue) { return Math.Abs(aValue); }
@@ -24,34 +22,15 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 
-		public static float Min(params float[] someValues)
-		{
-			if (someValues.Length == 0) { return 0f; }
-			float result = someValues[0];
-			for (int i = 1; i < someValues.Length; i++) { if (someValues[i] < result) { result = someValues[i]; } }
-			return result;
-		}
-
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-
-		public static float Max(params float[] someValues)
-		{
-			if (someValues.Length == 0) { return 0f; }
-			float result = someValues[0];
-			for (int i = 1; i < someValues.Length; i++) { if (someValues[i] > result) { result = someValues[i]; } }
-			return result;
-		}
 
 		// Math.Round rounds halves to the even neighbour, as Unity's Mathf.Round does.
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
 		public static float Clamp(float aValue, float aMin, float aMax)
 		{
@@ -80,69 +59,11 @@ namespace UnityEngine
 			return a + delta * Clamp01(t);
 		}
 
-		public static float InverseLerp(float a, float b, float aValue)
-		{
-			if (a == b) { return 0f; }
-			return Clamp01((aValue - a) / (b - a));
-		}
-
-		public static float MoveTowards(float aCurrent, float aTarget, float aMaxDelta)
-		{
-			if (Math.Abs(aTarget - aCurrent) <= aMaxDelta) { return aTarget; }
-			return aCurrent + Sign(aTarget - aCurrent) * aMaxDelta;
-		}
-
-		// Shortest signed difference from aCurrent to aTarget, in -180..180 degrees.
-		public static float DeltaAngle(float aCurrent, float aTarget)
-		{
-			float delta = Repeat(aTarget - aCurrent, 360f);
-			if (delta > 180f) { delta -= 360f; }
-			return delta;
-		}
-
 		public static float Repeat(float t, float aLength) { return Clamp(t - (float)Math.Floor(t / aLength) * aLength, 0f, aLength); }
-
-		public static float PingPong(float t, float aLength)
-		{
-			t = Repeat(t, aLength * 2f);
-			return aLength - Math.Abs(t - aLength);
-		}
 
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(0.000001f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime, float aMaxSpeed)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, aMaxSpeed, Time.deltaTime);
-		}
-
-		// Critically damped spring towards the target that never overshoots it.
-		public static float SmoothDamp(float aCurrent, float aTarget, ref float aCurrentVelocity, float aSmoothTime, float aMaxSpeed, float aDeltaTime)
-		{
-			aSmoothTime = Math.Max(0.0001f, aSmoothTime);
-			float omega = 2f / aSmoothTime;
-			float step = omega * aDeltaTime;
-			float exp = 1f / (1f + step + 0.48f * step * step + 0.235f * step * step * step);
-			float maxChange = aMaxSpeed * aSmoothTime;
-			float change = Clamp(aCurrent - aTarget, -maxChange, maxChange);
-			float originalTarget = aTarget;
-			aTarget = aCurrent - change;
-			float temp = (aCurrentVelocity + omega * change) * aDeltaTime;
-			aCurrentVelocity = (aCurrentVelocity - omega * temp) * exp;
-			float output = aTarget + (change + temp) * exp;
-			if (originalTarget - aCurrent > 0f == output > originalTarget)
-			{
-				output = originalTarget;
-				aCurrentVelocity = 0f;
-			}
-			return output;
 		}
 
 		// Classic gradient (Perlin) noise on a repeating 256 grid, mapped to about 0..1 (0.5 at integer points).

@@ -1,5 +1,5 @@
-// Stand-in for Unity's Mesh and MeshFilter (engine not rebuilt): the geometry arrays, bounds and normals are kept and
-// computed as in Unity; nothing is drawn.
+// Stand-in for Unity's Mesh and MeshFilter (engine not rebuilt): the geometry arrays and bounds are kept and computed
+// as in Unity; nothing is drawn, and nothing reads the normals back.
 using System;
 
 namespace UnityEngine
@@ -7,9 +7,7 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		private Vector3[] m_Vertices = new Vector3[0];
-		private Vector3[] m_Normals = new Vector3[0];
 		private Vector2[] m_Uv = new Vector2[0];
-		private Color[] m_Colors = new Color[0];
 		private int[] m_Triangles = new int[0];
 
 		// The filter that made this mesh its own instance (see MeshFilter.mesh).
@@ -21,10 +19,7 @@ namespace UnityEngine
 
 		// Getters return copies and setters take copies, as in Unity.
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Copy(value); } }
 		public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = Copy(value); } }
-		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
-		public int vertexCount { get { return m_Vertices.Length; } }
 
 		// As in Unity, assigning triangles recalculates the bounds.
 		public int[] triangles
@@ -38,9 +33,7 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
 			m_Uv = new Vector2[0];
-			m_Colors = new Color[0];
 			m_Triangles = new int[0];
 			bounds = new Bounds();
 		}
@@ -65,23 +58,8 @@ namespace UnityEngine
 			bounds = result;
 		}
 
-		// Each vertex gets the normalized sum of the face normals of the triangles that use it.
 		public void RecalculateNormals()
 		{
-			Vector3[] sums = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]).normalized;
-				sums[a] += face;
-				sums[b] += face;
-				sums[c] += face;
-			}
-			for (int i = 0; i < sums.Length; i++)
-			{
-				sums[i] = sums[i].normalized;
-			}
-			m_Normals = sums;
 		}
 
 		internal Mesh Copy()
@@ -89,9 +67,7 @@ namespace UnityEngine
 			Mesh copy = new Mesh();
 			copy.name = name;
 			copy.m_Vertices = m_Vertices;
-			copy.m_Normals = m_Normals;
 			copy.m_Uv = m_Uv;
-			copy.m_Colors = m_Colors;
 			copy.m_Triangles = m_Triangles;
 			copy.bounds = bounds;
 			return copy;

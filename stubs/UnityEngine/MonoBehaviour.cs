@@ -166,17 +166,6 @@ namespace UnityEngine
 				if (ReferenceEquals(coroutine.mOwner, this) && coroutine.mName == aMethodName) coroutine.mDone = true;
 		}
 
-		public void StopCoroutine(IEnumerator aRoutine)
-		{
-			foreach (Coroutine coroutine in EngineLoop.coroutines)
-				if (ReferenceEquals(coroutine.mOwner, this) && coroutine.mRoutine == aRoutine) coroutine.mDone = true;
-		}
-
-		public void StopCoroutine(Coroutine aCoroutine)
-		{
-			if (aCoroutine != null && ReferenceEquals(aCoroutine.mOwner, this)) aCoroutine.mDone = true;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine coroutine in EngineLoop.coroutines)
@@ -211,20 +200,6 @@ namespace UnityEngine
 		{
 			foreach (InvokeCall call in EngineLoop.invokes)
 				if (ReferenceEquals(call.owner, this) && call.methodName == aMethodName) call.cancelled = true;
-		}
-
-		public bool IsInvoking()
-		{
-			foreach (InvokeCall call in EngineLoop.invokes)
-				if (ReferenceEquals(call.owner, this) && !call.cancelled) return true;
-			return false;
-		}
-
-		public bool IsInvoking(string aMethodName)
-		{
-			foreach (InvokeCall call in EngineLoop.invokes)
-				if (ReferenceEquals(call.owner, this) && !call.cancelled && call.methodName == aMethodName) return true;
-			return false;
 		}
 
 		internal void RunInvoke(InvokeCall aCall)

@@ -22,16 +22,8 @@ namespace UnityEngine
 
 	public class Object
 	{
-		static int sNextInstanceId = 1;
-
 		string mName = string.Empty;
-		int mInstanceId;
 		internal bool mDestroyed;
-
-		public Object()
-		{
-			mInstanceId = sNextInstanceId++;
-		}
 
 		// A component's name is its GameObject's name, as in Unity.
 		public string name
@@ -51,8 +43,6 @@ namespace UnityEngine
 		}
 
 		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID() { return mInstanceId; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -109,12 +99,6 @@ namespace UnityEngine
 			return found.Length > 0 ? found[0] : null;
 		}
 
-		public static Object FindObjectOfType(Type aType)
-		{
-			Object[] found = FindObjectsOfType(aType);
-			return found.Length > 0 ? found[0] : null;
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 
 		// Active GameObjects and the enabled components on them; the array has the element type asked for.
@@ -153,23 +137,11 @@ namespace UnityEngine
 
 		// ---- instantiating ----
 
-		public static Object Instantiate(Object anOriginal) { return CloneObject(anOriginal, null, false, false, Vector3.zero, Quaternion.identity); }
+		public static Object Instantiate(Object anOriginal) { return CloneObject(anOriginal, false, Vector3.zero, Quaternion.identity); }
 
 		public static Object Instantiate(Object anOriginal, Vector3 aPosition, Quaternion aRotation)
 		{
-			return CloneObject(anOriginal, null, false, true, aPosition, aRotation);
-		}
-
-		public static Object Instantiate(Object anOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent)
-		{
-			return CloneObject(anOriginal, aParent, true, true, aPosition, aRotation);
-		}
-
-		public static Object Instantiate(Object anOriginal, Transform aParent) { return Instantiate(anOriginal, aParent, false); }
-
-		public static Object Instantiate(Object anOriginal, Transform aParent, bool anInstantiateInWorldSpace)
-		{
-			return CloneObject(anOriginal, aParent, anInstantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+			return CloneObject(anOriginal, true, aPosition, aRotation);
 		}
 
 		public static T Instantiate<T>(T anOriginal) where T : Object { return (T)Instantiate((Object)anOriginal); }
@@ -179,19 +151,7 @@ namespace UnityEngine
 			return (T)Instantiate((Object)anOriginal, aPosition, aRotation);
 		}
 
-		public static T Instantiate<T>(T anOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent) where T : Object
-		{
-			return (T)Instantiate((Object)anOriginal, aPosition, aRotation, aParent);
-		}
-
-		public static T Instantiate<T>(T anOriginal, Transform aParent) where T : Object { return (T)Instantiate((Object)anOriginal, aParent, false); }
-
-		public static T Instantiate<T>(T anOriginal, Transform aParent, bool anInstantiateInWorldSpace) where T : Object
-		{
-			return (T)Instantiate((Object)anOriginal, aParent, anInstantiateInWorldSpace);
-		}
-
-		static Object CloneObject(Object anOriginal, Transform aParent, bool aWorldPositionStays, bool aPlace, Vector3 aPosition, Quaternion aRotation)
+		static Object CloneObject(Object anOriginal, bool aPlace, Vector3 aPosition, Quaternion aRotation)
 		{
 			if (IsNull(anOriginal)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject sourceObject = anOriginal as GameObject;
@@ -202,7 +162,6 @@ namespace UnityEngine
 				Type type = anOriginal.GetType();
 				ConstructorInfo copy = type.GetConstructor(new Type[] { type });
 				Object plainClone = copy != null ? (Object)copy.Invoke(new object[] { anOriginal }) : (Object)anOriginal.MemberwiseClone();
-				plainClone.mInstanceId = sNextInstanceId++;
 				plainClone.mDestroyed = false;
 				plainClone.name = anOriginal.name + "(Clone)";
 				return plainClone;
@@ -213,7 +172,6 @@ namespace UnityEngine
 			root.name = sourceObject.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in new List<KeyValuePair<Object, Object>>(map))
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
-			if ((object)aParent != null) root.transform.SetParentSilently(aParent, aWorldPositionStays);
 			if (aPlace)
 			{
 				root.transform.position = aPosition;

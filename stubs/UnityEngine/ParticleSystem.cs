@@ -39,9 +39,8 @@ namespace UnityEngine
 
 			internal MainModule(ParticleSystem aSystem) { system = aSystem; }
 
-			public float duration { get { return system.m_Duration; } }
 			public bool loop { get { return system.m_Loop; } set { system.SetLoop(value); } }
-			public bool playOnAwake { get { return system.m_PlayOnAwake; } set { system.m_PlayOnAwake = value; } }
+			public bool playOnAwake { get { return system.m_PlayOnAwake; } }
 			public MinMaxCurve startSpeed { get { return new MinMaxCurve(system.m_StartSpeed); } set { system.m_StartSpeed = value.constant; } }
 			public float startSpeedMultiplier { get { return system.m_StartSpeed; } set { system.m_StartSpeed = value; } }
 			public float startLifetimeMultiplier { get { return system.m_StartLifetime; } set { system.m_StartLifetime = value; } }
@@ -82,11 +81,10 @@ namespace UnityEngine
 		private float m_ShapeRadius = 1f;
 		private Mesh m_ShapeMesh;
 
-		// The system's own clock, which stands still while paused or inactive.
+		// The system's own clock, which stands still while inactive.
 		private float m_Clock;
 		private float m_LastSync;
 		private bool m_Playing;
-		private bool m_Paused;
 		// Seen active since it was last inactive: a play-on-awake system starts when it turns active.
 		private bool m_Awake;
 		// A non-looping system has run its duration and emits no more; it keeps playing until its particles die.
@@ -108,10 +106,7 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public float startRotation { get; set; }
 
-		public bool isPlaying { get { Sync(); return m_Playing && !m_Paused; } }
-		public bool isPaused { get { Sync(); return m_Paused; } }
-		public bool isStopped { get { Sync(); return !m_Playing && !m_Paused; } }
-		public bool isEmitting { get { Sync(); return m_Emitting; } }
+		public bool isPlaying { get { Sync(); return m_Playing; } }
 
 		public int particleCount { get { Sync(); return LiveCount(); } }
 
@@ -141,25 +136,8 @@ namespace UnityEngine
 				system.Change(() =>
 				{
 					system.m_Playing = false;
-					system.m_Paused = false;
 					if (aStopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) { system.ClearParticles(); }
 				});
-			}
-		}
-
-		public void Pause(bool aWithChildren = true)
-		{
-			foreach (ParticleSystem system in Systems(aWithChildren))
-			{
-				system.Change(() => system.m_Paused = system.m_Playing || system.LiveCount() > 0);
-			}
-		}
-
-		public void Clear(bool aWithChildren = true)
-		{
-			foreach (ParticleSystem system in Systems(aWithChildren))
-			{
-				system.Change(system.ClearParticles);
 			}
 		}
 
@@ -175,7 +153,6 @@ namespace UnityEngine
 		private void Begin()
 		{
 			if (!gameObject.activeInHierarchy) { return; }
-			m_Paused = false;
 			if (m_Playing) { return; }
 			m_Playing = true;
 			m_Ended = false;
@@ -225,11 +202,11 @@ namespace UnityEngine
 			if (!gameObject.activeInHierarchy)
 			{
 				// An inactive system neither runs nor keeps particles.
-				m_Playing = m_Paused = m_Emitting = m_Awake = false;
+				m_Playing = m_Emitting = m_Awake = false;
 				ClearParticles();
 				return;
 			}
-			if (!m_Paused) { m_Clock += elapsed; }
+			m_Clock += elapsed;
 			if (!m_Awake)
 			{
 				m_Awake = true;
@@ -241,7 +218,7 @@ namespace UnityEngine
 				m_Ended = true;
 				if (m_Emitting) { m_EmitTo = m_PlayStart + m_Duration; }
 			}
-			bool emitting = m_Playing && !m_Ended && !m_Paused && m_EmissionEnabled && m_Rate > 0f;
+			bool emitting = m_Playing && !m_Ended && m_EmissionEnabled && m_Rate > 0f;
 			if (emitting && !m_Emitting) { m_EmitFrom = m_EmitTo = m_Clock; }
 			m_Emitting = emitting;
 			if (m_Playing && m_Ended && LiveCount() == 0) { m_Playing = false; }

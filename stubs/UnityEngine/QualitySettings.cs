@@ -43,7 +43,7 @@ namespace UnityEngine
 			level = Mathf.Clamp(anIndex, 0, names.Length - 1);
 		}
 
-		public static int pixelLightCount { get; set; } = 4;
+		public static int pixelLightCount { get; } = 4;
 		public static int vSyncCount { get; set; } = 1;
 		public static ShadowProjection shadowProjection { get; set; } = ShadowProjection.StableFit;
 		public static int shadowCascades { get; set; } = 4;

@@ -53,8 +53,6 @@ namespace UnityEngine
 			return result == 0f ? 0f : result;
 		}
 
-		public Quaternion normalized { get { return Normalize(this); } }
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float mag = (float)Math.Sqrt(Dot(q, q));
@@ -137,7 +135,6 @@ namespace UnityEngine
 		}
 
 		public void SetLookRotation(Vector3 aView) { this = LookRotation(aView, Vector3.up); }
-		public void SetLookRotation(Vector3 aView, Vector3 anUp) { this = LookRotation(aView, anUp); }
 
 		public static Quaternion FromToRotation(Vector3 aFromDirection, Vector3 aToDirection)
 		{
@@ -187,13 +184,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
 		}
 
-		public static Quaternion RotateTowards(Quaternion aFrom, Quaternion aTo, float aMaxDegreesDelta)
-		{
-			float angle = Angle(aFrom, aTo);
-			if (angle == 0f) { return aTo; }
-			return SlerpUnclamped(aFrom, aTo, Math.Min(1f, aMaxDegreesDelta / angle));
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -214,9 +204,6 @@ namespace UnityEngine
 				(xy + wz) * aPoint.x + (1f - (xx + zz)) * aPoint.y + (yz - wx) * aPoint.z,
 				(xz - wy) * aPoint.x + (yz + wx) * aPoint.y + (1f - (xx + yy)) * aPoint.z);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public bool Equals(Quaternion anOther) { return x.Equals(anOther.x) && y.Equals(anOther.y) && z.Equals(anOther.z) && w.Equals(anOther.w); }
 		public override bool Equals(object anOther) { return anOther is Quaternion && Equals((Quaternion)anOther); }

@@ -5,18 +5,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private static int currentSeed = Environment.TickCount;
-		private static System.Random generator = new System.Random(currentSeed);
-
-		public static int seed
-		{
-			get { return currentSeed; }
-			set { InitState(value); }
-		}
+		private static System.Random generator = new System.Random(Environment.TickCount);
 
 		public static void InitState(int aSeed)
 		{
-			currentSeed = aSeed;
 			generator = new System.Random(aSeed);
 		}
 
@@ -67,20 +59,6 @@ namespace UnityEngine
 					Vector2 point = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
 					if (point.sqrMagnitude <= 1f) { return point; }
 				}
-			}
-		}
-
-		// Uniformly distributed rotation (Shoemake's method).
-		public static Quaternion rotation
-		{
-			get
-			{
-				double u1 = generator.NextDouble();
-				double u2 = generator.NextDouble() * Math.PI * 2.0;
-				double u3 = generator.NextDouble() * Math.PI * 2.0;
-				double a = Math.Sqrt(1.0 - u1);
-				double b = Math.Sqrt(u1);
-				return new Quaternion((float)(a * Math.Sin(u2)), (float)(a * Math.Cos(u2)), (float)(b * Math.Sin(u3)), (float)(b * Math.Cos(u3)));
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Ray (engine not rebuilt): an origin and a normalized direction, with GetPoint and Unity's ToString format.
+// Stand-in for Unity's Ray (engine not rebuilt): an origin and a normalized direction, with GetPoint.
 namespace UnityEngine
 {
 	public struct Ray
@@ -12,11 +12,9 @@ namespace UnityEngine
 			m_Direction = aDirection.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
 
 		public Vector3 GetPoint(float aDistance) { return m_Origin + m_Direction * aDistance; }
-
-		public override string ToString() { return "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString(); }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's RaycastHit (engine not rebuilt): what a ray cast hit (point, normal, distance, collider and what it belongs to).
+// Stand-in for Unity's RaycastHit (engine not rebuilt): what a ray cast hit (point, normal, distance, collider).
 namespace UnityEngine
 {
 	public struct RaycastHit
@@ -8,21 +8,9 @@ namespace UnityEngine
 		internal float m_Distance;
 		internal Collider m_Collider;
 
-		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public Vector3 point { get { return m_Point; } }
+		public Vector3 normal { get { return m_Normal; } }
+		public float distance { get { return m_Distance; } }
 		public Collider collider { get { return m_Collider; } }
-		// The hit rigidbody's transform when the collider has one, else the collider's.
-		public Transform transform
-		{
-			get
-			{
-				Rigidbody body = rigidbody;
-				if (body != null) { return body.transform; }
-				return m_Collider != null ? m_Collider.transform : null;
-			}
-		}
-
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rect (engine not rebuilt): a 2D rectangle (x, y, width, height) with its edges, Contains and Unity's ToString format.
+// Stand-in for Unity's Rect (engine not rebuilt): a 2D rectangle (x, y, width, height) with Unity's ToString format.
 using System;
 using System.Globalization;
 
@@ -19,27 +19,10 @@ namespace UnityEngine
 			m_Height = height;
 		}
 
-		public float x { get { return m_XMin; } set { m_XMin = value; } }
-		public float y { get { return m_YMin; } set { m_YMin = value; } }
-		public float width { get { return m_Width; } set { m_Width = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-
-		public float xMin { get { return m_XMin; } }
-		public float yMin { get { return m_YMin; } }
-		public float xMax { get { return m_XMin + m_Width; } }
-		public float yMax { get { return m_YMin + m_Height; } }
-
-		public Vector2 center { get { return new Vector2(m_XMin + m_Width * 0.5f, m_YMin + m_Height * 0.5f); } }
-
-		public bool Contains(Vector2 aPoint)
-		{
-			return aPoint.x >= xMin && aPoint.x < xMax && aPoint.y >= yMin && aPoint.y < yMax;
-		}
-
-		public bool Contains(Vector3 aPoint) { return Contains(new Vector2(aPoint.x, aPoint.y)); }
-
-		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-		public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
+		public float x { get { return m_XMin; } }
+		public float y { get { return m_YMin; } }
+		public float width { get { return m_Width; } }
+		public float height { get { return m_Height; } }
 
 		public bool Equals(Rect anOther)
 		{

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		public bool receiveShadows { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial
 		{
@@ -54,14 +53,6 @@ namespace UnityEngine
 			{
 				MakeOwn();
 				return (Material[])shared.Clone();
-			}
-			set
-			{
-				sharedMaterials = value;
-				foreach (Material m in shared)
-				{
-					if (m != null) { m.owner = this; }
-				}
 			}
 		}
 

@@ -11,13 +11,10 @@ namespace UnityEngine
 	{
 		byte[] mBytes;
 
-		public TextAsset() : this(string.Empty) { }
 		public TextAsset(string aText) { mBytes = Encoding.UTF8.GetBytes(aText ?? string.Empty); }
 		internal TextAsset(byte[] aBytes) { mBytes = aBytes; }
 
 		public string text { get { return Encoding.UTF8.GetString(mBytes); } }
-		public byte[] bytes { get { return mBytes; } }
-		public override string ToString() { return text; }
 	}
 
 	public static class Resources

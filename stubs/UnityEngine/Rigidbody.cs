@@ -50,7 +50,6 @@ namespace UnityEngine
 		public float maxAngularVelocity { get; set; } = 7f;
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public RigidbodyConstraints constraints { get; set; }
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
@@ -66,13 +65,11 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		// centerOfMass is relative to the transform's position, turned with its rotation.
 		public Vector3 worldCenterOfMass { get { return transform.position + transform.rotation * centerOfMass; } }
 
-		public void MovePosition(Vector3 aPosition) { transform.position = aPosition; }
 		public void MoveRotation(Quaternion aRotation) { transform.rotation = aRotation; }
 
 		// Force: dv = F / mass * Time.fixedDeltaTime; Acceleration: dv = F * Time.fixedDeltaTime; Impulse: dv = F / mass; VelocityChange: dv = F.

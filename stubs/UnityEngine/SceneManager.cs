@@ -6,19 +6,17 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
-		static Scene sActive = new Scene { name = string.Empty, buildIndex = 0 };
+		static Scene sActive = new Scene { name = string.Empty };
 		static Scene? sPending;
 
 		public static Scene GetActiveScene() { return sActive; }
 
 		// At the end of this frame the root objects not kept by DontDestroyOnLoad are destroyed.
-		public static void LoadScene(string aSceneName) { sPending = new Scene { name = aSceneName, buildIndex = -1 }; }
-		public static void LoadScene(int aSceneBuildIndex) { sPending = new Scene { name = aSceneBuildIndex.ToString(), buildIndex = aSceneBuildIndex }; }
+		public static void LoadScene(string aSceneName) { sPending = new Scene { name = aSceneName }; }
 
 		internal static void ApplyPendingLoad()
 		{
@@ -31,7 +29,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void Reset()
 		{
-			sActive = new Scene { name = string.Empty, buildIndex = 0 };
+			sActive = new Scene { name = string.Empty };
 			sPending = null;
 		}
 	}

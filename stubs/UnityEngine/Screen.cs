@@ -22,8 +22,8 @@ namespace UnityEngine
 		// The desktop's mode, whatever the window size.
 		public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
 
-		// The display's modes, which the host may set; a plain 16:9 display by default.
-		public static Resolution[] resolutions { get; set; } = new Resolution[]
+		// The display's modes: a plain 16:9 display.
+		public static Resolution[] resolutions { get; } = new Resolution[]
 		{
 			new Resolution { width = 1280, height = 720, refreshRate = 60 },
 			new Resolution { width = 1600, height = 900, refreshRate = 60 },
@@ -55,12 +55,9 @@ namespace UnityEngine
 	{
 		public static GraphicsDeviceType graphicsDeviceType { get { return GraphicsDeviceType.Null; } }
 		public static string graphicsDeviceName { get { return "Null Device"; } }
-		public static int graphicsMemorySize { get { return 0; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string processorType { get { return Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? "unknown"; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-		public static string deviceModel { get { return "PC"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		public static float time { get { return (float)sTime; } }
 		public static float deltaTime { get; private set; }
-		public static float unscaledTime { get { return (float)sUnscaledTime; } }
 		public static float unscaledDeltaTime { get; private set; }
 		// The host's frames, not the wall clock, so runs repeat exactly.
 		public static float realtimeSinceStartup { get { return (float)sUnscaledTime; } }

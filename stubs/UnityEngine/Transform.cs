@@ -78,15 +78,12 @@ namespace UnityEngine
 
 		// ---- moving ----
 
-		public void Translate(Vector3 aTranslation) { Translate(aTranslation, Space.Self); }
-
 		public void Translate(Vector3 aTranslation, Space aRelativeTo)
 		{
 			position = position + (aRelativeTo == Space.Self ? TransformDirection(aTranslation) : aTranslation);
 		}
 
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space aRelativeTo) { Translate(new Vector3(x, y, z), aRelativeTo); }
 
 		public void Rotate(Vector3 anEulers) { Rotate(anEulers, Space.Self); }
 
@@ -98,15 +95,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space aRelativeTo) { Rotate(new Vector3(x, y, z), aRelativeTo); }
-
-		public void Rotate(Vector3 anAxis, float anAngle) { Rotate(anAxis, anAngle, Space.Self); }
-
-		public void Rotate(Vector3 anAxis, float anAngle, Space aRelativeTo)
-		{
-			Vector3 worldAxis = aRelativeTo == Space.Self ? TransformDirection(anAxis) : anAxis;
-			rotation = Quaternion.AngleAxis(anAngle, worldAxis) * rotation;
-		}
 
 		public void RotateAround(Vector3 aPoint, Vector3 anAxis, float anAngle)
 		{
@@ -115,8 +103,6 @@ namespace UnityEngine
 			rotation = rotationBy * rotation;
 		}
 
-		public void LookAt(Transform aTarget) { LookAt(aTarget.position, Vector3.up); }
-		public void LookAt(Transform aTarget, Vector3 aWorldUp) { LookAt(aTarget.position, aWorldUp); }
 		public void LookAt(Vector3 aWorldPosition) { LookAt(aWorldPosition, Vector3.up); }
 
 		public void LookAt(Vector3 aWorldPosition, Vector3 aWorldUp)

@@ -1,28 +1,22 @@
 // Stand-in for Unity's UnityEngine.UI (engine not rebuilt): nothing is drawn and no pointer reaches it; graphics and
 // selectables keep the values set.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
 		public virtual bool raycastTarget { get; set; } = true;
 	}
 
-	public abstract class MaskableGraphic : Graphic
+	public class Text : Graphic
 	{
 	}
 
-	public class Text : MaskableGraphic
+	public class Image : Graphic
 	{
 	}
 
-	public class Image : MaskableGraphic
-	{
-	}
-
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable { get; set; } = true;
 

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public float this[int index]
 		{
@@ -71,7 +70,6 @@ namespace UnityEngine
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
 
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 
@@ -91,27 +89,6 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
-		// Spherical interpolation: the direction turns along the arc, the length changes linearly.
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float lengthA = a.magnitude;
-			float lengthB = b.magnitude;
-			if (lengthA < kEpsilon || lengthB < kEpsilon) { return LerpUnclamped(a, b, t); }
-			Vector3 directionA = a / lengthA;
-			Vector3 directionB = b / lengthB;
-			float length = lengthA + (lengthB - lengthA) * t;
-			float angle = (float)Math.Acos(Mathf.Clamp(Dot(directionA, directionB), -1f, 1f));
-			if (angle < 0.0001f) { return LerpUnclamped(directionA, directionB, t).normalized * length; }
-			Vector3 axis = Cross(directionA, directionB);
-			if (axis.sqrMagnitude < kEpsilonNormalSqrt)
-			{
-				// Opposite directions: turn about any axis perpendicular to a.
-				axis = Cross(directionA, Math.Abs(directionA.x) < 0.9f ? right : up);
-			}
-			return Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis) * directionA * length;
-		}
-
 		public static Vector3 MoveTowards(Vector3 aCurrent, Vector3 aTarget, float aMaxDistanceDelta)
 		{
 			Vector3 toTarget = aTarget - aCurrent;
@@ -119,52 +96,6 @@ namespace UnityEngine
 			if (distance <= aMaxDistanceDelta || distance == 0f) { return aTarget; }
 			return aCurrent + toTarget / distance * aMaxDistanceDelta;
 		}
-
-		public static Vector3 SmoothDamp(Vector3 aCurrent, Vector3 aTarget, ref Vector3 aCurrentVelocity, float aSmoothTime)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, Mathf.Infinity, Time.deltaTime);
-		}
-
-		public static Vector3 SmoothDamp(Vector3 aCurrent, Vector3 aTarget, ref Vector3 aCurrentVelocity, float aSmoothTime, float aMaxSpeed)
-		{
-			return SmoothDamp(aCurrent, aTarget, ref aCurrentVelocity, aSmoothTime, aMaxSpeed, Time.deltaTime);
-		}
-
-		// Critically damped spring towards the target, as Mathf.SmoothDamp, on the whole vector.
-		public static Vector3 SmoothDamp(Vector3 aCurrent, Vector3 aTarget, ref Vector3 aCurrentVelocity, float aSmoothTime, float aMaxSpeed, float aDeltaTime)
-		{
-			aSmoothTime = Math.Max(0.0001f, aSmoothTime);
-			float omega = 2f / aSmoothTime;
-			float step = omega * aDeltaTime;
-			float exp = 1f / (1f + step + 0.48f * step * step + 0.235f * step * step * step);
-			Vector3 change = ClampMagnitude(aCurrent - aTarget, aMaxSpeed * aSmoothTime);
-			Vector3 originalTarget = aTarget;
-			aTarget = aCurrent - change;
-			Vector3 temp = (aCurrentVelocity + change * omega) * aDeltaTime;
-			aCurrentVelocity = (aCurrentVelocity - temp * omega) * exp;
-			Vector3 output = aTarget + (change + temp) * exp;
-			if (Dot(originalTarget - aCurrent, output - originalTarget) > 0f)
-			{
-				output = originalTarget;
-				aCurrentVelocity = aDeltaTime > 0f ? (output - originalTarget) / aDeltaTime : zero;
-			}
-			return output;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 aVector, float aMaxLength)
-		{
-			if (aVector.sqrMagnitude > aMaxLength * aMaxLength) { return aVector.normalized * aMaxLength; }
-			return aVector;
-		}
-
-		public static Vector3 Project(Vector3 aVector, Vector3 anOnNormal)
-		{
-			float sqrMag = Dot(anOnNormal, anOnNormal);
-			if (sqrMag < Mathf.Epsilon) { return zero; }
-			return anOnNormal * (Dot(aVector, anOnNormal) / sqrMag);
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 aVector, Vector3 aPlaneNormal) { return aVector - Project(aVector, aPlaneNormal); }
 
 		public static Vector3 Reflect(Vector3 anInDirection, Vector3 anInNormal)
 		{
