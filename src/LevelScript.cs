@@ -22,8 +22,8 @@ public class LevelScript : MonoBehaviour
 	{
 		Debug.Log("[LevelScript] Start. Setting up mission: " + GameData.mission);
 		Data.pause = false;
-		// Test mode: the finished mission is reset now that its level is gone (the first mission
-		// only arms the reset).
+		// Test mode: the test manager clears the finished mission's errors and sounds (the first
+		// mission only arms it); the old level's OnDestroy has reset its managers.
 		if (TestManager.testMode) TestManager.ResetForNextMission();
 		MissionManager.SetupMission(GameData.mission);
 		Scripts.interfaceScript.gamePanel.SetActive(true);
