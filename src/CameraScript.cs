@@ -162,8 +162,8 @@ public class CameraScript : MonoBehaviour
 			float pitch = mouseSettings.yInput * mouseSettings.mouseSensitivity.y;
 			mouseSettings.y += mouseSettings.invertMouse ? pitch : -pitch;
 		}
-		// Without mouse look the yaw follows the target's facing.
-		if(!mouseSettings.mouseLookX && targetRoot != null) mouseSettings.x = targetRoot.transform.eulerAngles.y;
+		// Without mouse look the yaw follows the target's facing, half a turn more for a Man.
+		if(!mouseSettings.mouseLookX && targetRoot != null) mouseSettings.x = targetRoot.transform.eulerAngles.y + (targetRoot.GetComponent<Man>() != null ? 180f : 0f);
 		mouseSettings.y = Mathf.Clamp(mouseSettings.y, mouseSettings.minY, mouseSettings.maxY);
 		
 		pivotRotation = Quaternion.Euler(mouseSettings.y, mouseSettings.x, 0f);

@@ -327,7 +327,34 @@ public class ManTests
 		// 30 frames at 13 a second, where his camera looks.
 		Assert.InRange(Vector3.Dot(man.transform.position - start, man.manData.camera.transform.forward.Flatten().normalized), 5.5f, 6.6f);
 		Assert.Equal(ManStateMachine.State.RUN, man.manStateMachine.state);
+
+		// After a turn his camera is behind him and he walks where it looks: zoomed or not, and in
+		// first person (the debug key Keypad0 applies the Man's camera mode).
+		TurnThenWalk(man);
+		Input(man).SetButton("Zoom Man", true);
+		TurnThenWalk(man);
+		Input(man).SetButton("Zoom Man", false);
+		ProfileManager.settingsData.gameSettings.debugMode = true;
+		man.manData.fpsCamera = true;
+		UnityEngine.Input.SetKey(KeyCode.Keypad0, true);
+		GameHost.Frames(1);
+		UnityEngine.Input.SetKey(KeyCode.Keypad0, false);
+		GameHost.Frames(1);
+		Assert.Equal("FirstPersonMan", man.manData.cameraScript.cameraData.settings);
+		TurnThenWalk(man);
 		Assert.Empty(exceptions);
+	}
+
+	static void TurnThenWalk(Man aMan)
+	{
+		Input(aMan).SetAxis("Move Man Vertical", 0f);
+		Input(aMan).SetAxis("View Man Horizontal", 0.5f);
+		GameHost.Frames(60);
+		Input(aMan).SetAxis("View Man Horizontal", 0f);
+		Vector3 start = aMan.transform.position;
+		Input(aMan).SetAxis("Move Man Vertical", 1f);
+		GameHost.Frames(30);
+		Assert.InRange(Vector3.Angle((aMan.transform.position - start).Flatten(), aMan.manData.camera.transform.forward.Flatten()), 0f, 2f);
 	}
 
 	[Theory]
