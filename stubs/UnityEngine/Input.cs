@@ -1,4 +1,4 @@
-// Stand-in for Unity's legacy Input (engine not rebuilt): keyboard and mouse state set by the host or a test (nothing sets the virtual buttons); down/up edges per frame.
+// Stand-in for Unity's legacy Input (engine not rebuilt): keyboard, mouse and virtual button state set by the host or a test; down/up edges per frame.
 using System;
 using System.Collections.Generic;
 
@@ -60,6 +60,7 @@ namespace UnityEngine
 		// ---- host-facing setters (take effect at the next frame) ----
 
 		public static void SetKey(KeyCode aKey, bool aHeld) { Set(sKeys, aKey, aHeld); }
+		public static void SetButton(string aButtonName, bool aHeld) { Set(sButtons, aButtonName, aHeld); }
 		public static void SetMouseButton(int aButton, bool aHeld) { Set(sMouse, aButton, aHeld); }
 		public static void SetInputString(string aTyped) { sTypedSinceLastFrame = aTyped ?? string.Empty; }
 

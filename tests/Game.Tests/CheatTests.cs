@@ -196,6 +196,14 @@ public class CheatTests
 		Assert.Same(north, CameraManager.GetSetting("target"));
 		Assert.Equal(north.GetComponent<Camera>().fieldOfView, (float)CameraManager.GetSetting("fov"));
 		Assert.False(Scripts.interfaceScript.interfaceCamera.enabled);
+		// V, or a pad's right stick press, toggles the interface camera.
+		Tap(KeyCode.V);
+		Assert.True(Scripts.interfaceScript.interfaceCamera.enabled);
+		Input.SetButton("RightAnalogButton", true);
+		GameHost.Frames(1);
+		Input.SetButton("RightAnalogButton", false);
+		GameHost.Frames(1);
+		Assert.False(Scripts.interfaceScript.interfaceCamera.enabled);
 
 		Tap(KeyCode.O);
 		Assert.False(man.manStateMachine.bip.activeSelf);

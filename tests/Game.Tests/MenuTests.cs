@@ -196,6 +196,17 @@ public class MenuTests
 		GameHost.Frames(2);
 		Assert.False(ui.dialogPanel.activeSelf);
 		Assert.Empty(dialogs.dialogQueue);
+
+		// Where the scene makes the sequence skippable, Submit ends the whole queue.
+		dialogs.sequenceSkippable = true;
+		ui.ShowDialog("MonsterSelect", true);
+		ui.ShowDialog("ManShop", true);
+		GameHost.Frames(2);
+		Input.SetButton("Submit", true);
+		GameHost.Frames(2);
+		Input.SetButton("Submit", false);
+		Assert.False(ui.dialogPanel.activeSelf);
+		Assert.Empty(dialogs.dialogQueue);
 	}
 
 	[Fact]
