@@ -101,9 +101,8 @@ public class CameraScript : MonoBehaviour
 		placed = false;
 		if(targetRoot == null) return;
 		
-		Vector3 facing = targetRoot.transform.eulerAngles;
-		mouseSettings.x = facing.y + (targetRoot.GetComponent<Man>() != null ? 180f : 0f);
-		mouseSettings.y = Mathf.Clamp(NormalizeAngle(facing.x), mouseSettings.minY, mouseSettings.maxY);
+		mouseSettings.x = FacingYaw();
+		mouseSettings.y = Mathf.Clamp(NormalizeAngle(targetRoot.transform.eulerAngles.x), mouseSettings.minY, mouseSettings.maxY);
 		
 		pivotRotation = Quaternion.Euler(mouseSettings.y, mouseSettings.x, 0f);
 		follow.cameraTarget.transform.rotation = pivotRotation;
@@ -162,8 +161,8 @@ public class CameraScript : MonoBehaviour
 			float pitch = mouseSettings.yInput * mouseSettings.mouseSensitivity.y;
 			mouseSettings.y += mouseSettings.invertMouse ? pitch : -pitch;
 		}
-		// Without mouse look the yaw follows the target's facing, half a turn more for a Man.
-		if(!mouseSettings.mouseLookX && targetRoot != null) mouseSettings.x = targetRoot.transform.eulerAngles.y + (targetRoot.GetComponent<Man>() != null ? 180f : 0f);
+		// Without mouse look the yaw follows the target's facing.
+		if(!mouseSettings.mouseLookX && targetRoot != null) mouseSettings.x = FacingYaw();
 		mouseSettings.y = Mathf.Clamp(mouseSettings.y, mouseSettings.minY, mouseSettings.maxY);
 		
 		pivotRotation = Quaternion.Euler(mouseSettings.y, mouseSettings.x, 0f);
@@ -274,6 +273,14 @@ public class CameraScript : MonoBehaviour
 			attachedCamera.nearClipPlane = sourceNearClip;
 			nearClipOverridden = false;
 		}
+	}
+	
+	/// <summary>
+	/// The target's facing as the camera's yaw, half a turn more for a Man.
+	/// </summary>
+	private float FacingYaw()
+	{
+		return targetRoot.transform.eulerAngles.y + (targetRoot.GetComponent<Man>() != null ? 180f : 0f);
 	}
 	
 	private Vector3 GetDirection(Vector3 aFrom, Vector3 aTo, Quaternion aFallback)

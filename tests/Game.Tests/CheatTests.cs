@@ -364,7 +364,7 @@ public class CheatTests
 		GameHost.Frames(1);
 	}
 
-	private static void Tap(params KeyCode[] someKeys)
+	internal static void Tap(params KeyCode[] someKeys)
 	{
 		foreach (KeyCode key in someKeys)
 		{

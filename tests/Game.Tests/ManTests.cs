@@ -336,10 +336,7 @@ public class ManTests
 		Input(man).SetButton("Zoom Man", false);
 		ProfileManager.settingsData.gameSettings.debugMode = true;
 		man.manData.fpsCamera = true;
-		UnityEngine.Input.SetKey(KeyCode.Keypad0, true);
-		GameHost.Frames(1);
-		UnityEngine.Input.SetKey(KeyCode.Keypad0, false);
-		GameHost.Frames(1);
+		CheatTests.Tap(KeyCode.Keypad0);
 		Assert.Equal("FirstPersonMan", man.manData.cameraScript.cameraData.settings);
 		TurnThenWalk(man);
 		Assert.Empty(exceptions);
