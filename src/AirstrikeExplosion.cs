@@ -43,7 +43,7 @@ public class AirstrikeExplosion : MonoBehaviour {
 		}
 		
 		areaDamageType = levelAttackData.key.Contains("Lite") ? areaDamageType + "Lite" : areaDamageType;
-		AreaDamage ad = AreaDamageManager.AddAreaDamage("Airstrike", dustBurst.transform.position, this.gameObject, dustBurst);
+		AreaDamage ad = AreaDamageManager.AddAreaDamage(areaDamageType, dustBurst.transform.position, this.gameObject, dustBurst);
 		ad.areaDamageData.delay = 0;
 		
 		CameraManager.AddShake(this.gameObject.transform.position, 100, 2.0f);
