@@ -71,6 +71,10 @@ public class Blink : MonoBehaviour
 			}
 			value++;
         }
+        if (deactivateWhenDone)
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     private void OnDisable()
