@@ -168,6 +168,7 @@ public class Boat : Unit
         }
 
         // Stabilize angular velocity
+        localAngularVelocity = boatData.rigidBody.angularVelocity;
         localAngularVelocity.x = 0;
         localAngularVelocity.z = 0;
         boatData.rigidBody.angularVelocity = localAngularVelocity;
