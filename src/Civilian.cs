@@ -237,6 +237,7 @@ public class Civilian : MonoBehaviour
     hitDuration = Time.deltaTime * hitFrames;
     if (civilianData.health <= 0.0f)
     {
+      civilianData.dead = true;
       DestroyCivilian(true, aProjectileData.owner);
     }
   }
