@@ -215,6 +215,7 @@ public class Destructible : MonoBehaviour
 
         if (destructibleData.health <= 0)
         {
+            destructibleData.taggedForDestruction = true;
             DestroyDestructible();
         }
     }
