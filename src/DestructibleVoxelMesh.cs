@@ -122,7 +122,7 @@ public class DestructibleVoxelMesh : MonoBehaviour
 
         int lowestRow = pHeightResolution + 1;
 
-        for (int i = pHeightResolution; i > 0; --i)
+        for (int i = pHeightResolution; i >= 0; --i)
         {
             // A row is treated as broken when more than 81 - 8 = 73 of its 81 cells are empty;
             // everything from the lowest such row upward is cleared.
