@@ -291,8 +291,8 @@ public class IonCannon : MonoBehaviour
                 // tick however many of its colliders overlap.
                 damagedObjects.Clear();
 
-                // The sphere is centred at world y 0, not at the ground height found below.
-                colliders = Physics.OverlapSphere(base.transform.position.SetY(0), damageRadius, damageLayerMask);
+                // The sphere is centred at the cannon's position, which sits at the ground height found below.
+                colliders = Physics.OverlapSphere(base.transform.position, damageRadius, damageLayerMask);
                 GameObject collidesWith, prevObject;
                 foreach (Collider collider in colliders)
                 {
