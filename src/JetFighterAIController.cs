@@ -119,9 +119,9 @@ public class JetFighterAIController : UnitInputController
 			break;
 		case State.ATTACK:
 			Vector3 relativeZPos = gameObject.transform.InverseTransformPoint(targetData.position);
-			// Once the target is 250 units behind, the pass ends: patrol resumes around the
-			// current position and the cooldown and rocket count are refilled.
-			if(relativeZPos.z <= -250) {
+			// Once the target is 250 units behind, or no monster is left, the pass ends: patrol
+			// resumes around the current position and the cooldown and rocket count are refilled.
+			if(relativeZPos.z <= -250 || CharacterManager.monsters.Count == 0) {
 				state = State.PATROL;
 				holdAttack = sourceHoldAttack;
 				liftOffTarget = gameObject.transform.position;
@@ -132,8 +132,8 @@ public class JetFighterAIController : UnitInputController
 				jetFighterData.currentRof2 -= deltaTime;
 				if(jetFighterData.currentRof2 <= 0) {
 					hitData = new HitData();
-					// The pass indexes monsters[0] directly, so at least one monster must exist
-					// while in ATTACK.
+					// The pass indexes monsters[0] directly; with no monster left the pass has
+					// ended above.
 					hitData.gameObject = UnitManager.GetBodyPartAsTarget(CharacterManager.monsters[0].gameObject);
 					jetFighter.Fire2(hitData);
 					projectileAmount -= 1;
