@@ -65,6 +65,7 @@ public class LevelAttackArtillery : LevelAttackData {
             if(calledManually) Deactivate();
         
             updateSpecifics = false;
+            ResetSpecifics();
         }
     }
 
@@ -105,6 +106,8 @@ public class LevelAttackArtillery : LevelAttackData {
 
     public override void ResetSpecifics() 
     {
+        // A running barrage keeps its count; it is refilled when the barrage ends.
+        if(updateSpecifics) return;
         amountOfShells = sourceAmountOfShells;
         timePerShell = sourceTimePerShell;
     }
