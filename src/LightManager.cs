@@ -37,13 +37,18 @@ public static class LightManager
 		else
 		{
 			lightHolder = lightPool;
+			lightHelper = lightPool.GetComponent<LightHelper>();
+			if(lightHelper == null)
+			{
+				lightHelper = lightPool.AddComponent<LightHelper>();
+			}
 		}
 		
 		// Fresh lists are created here and handed to the helper so both reference the same pool.
 		freeLights = new List<GameObject>();
 		inUseLights = new List<GameObject>();
 		
-		// lightHelper is only assigned when "_Lights" did not already exist.
+		// lightHelper is taken from "_Lights", or added to it when missing.
 		lightHelper.freeLights = freeLights;
 		lightHelper.inUseLights = inUseLights;
 		
@@ -191,15 +196,18 @@ public static class LightManager
 					checkList.Remove(data);
 				}
 				
-				// inUseLights is appended in order of use, so index 0 is the oldest non-priority
-				// light.
-				lightObject = checkList[0];
-				// Returning the light appends it to the empty free list, so it is then found at
-				// index 0.
-				ReturnLight(lightObject);
-				
-				lightObject = freeLights[0];
-				freeLights.RemoveAt(0);
+				if(checkList.Count > 0)
+				{
+					// inUseLights is appended in order of use, so index 0 is the oldest non-priority
+					// light.
+					lightObject = checkList[0];
+					// Returning the light appends it to the empty free list, so it is then found at
+					// index 0.
+					ReturnLight(lightObject);
+					
+					lightObject = freeLights[0];
+					freeLights.RemoveAt(0);
+				}
 			}
 		}
 		else
