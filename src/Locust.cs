@@ -28,6 +28,7 @@ public class Locust : Minion
 	float					animationCounter;
 
 	int						currentFrame;
+	int						previousFrame;
 
 	float					triggerOffset			= 0;
 
@@ -80,6 +81,7 @@ public class Locust : Minion
 
 		// Gives a 1-based frame number at 30 fps that wraps each loop. The attack hit fires on
 		// frame 10, so changing the rate changes the hit timing.
+		previousFrame = currentFrame;
 		currentFrame = Mathf.FloorToInt( animator[ currentAnimation ].time * 30 ) % Mathf.FloorToInt( animator[ currentAnimation ].length * 30 ) + 1;
 
 		minion.transform.localScale = Vector3.one * minionData.scale;
@@ -199,7 +201,7 @@ public class Locust : Minion
 		
 			// Damage lands once, on frame 10 of the attack clip. relativePos is the value left
 			// over from the last climb.
-			if( currentFrame == 10 )
+			if( currentFrame == 10 && previousFrame != 10 )
 			{
 				// Reuse hit data containers
 				projectileData.target = targetData.gameObject;
