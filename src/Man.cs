@@ -326,7 +326,7 @@ public class Man : MonoBehaviour
             // Move input is rotated by yaw only, so looking up or down never tilts movement. Both
             // horizontal axes are negated, which matches the model being turned 180 degrees at
             // spawn.
-            Vector3 v3 = new Vector3(-controller.horMoveAxis, 5f, -controller.verMoveAxis);
+            Vector3 v3 = new Vector3(-controller.horMoveAxis, 0f, -controller.verMoveAxis);
             characterMotor.inputMoveDirection = Quaternion.Euler(0f, transform.rotation.eulerAngles.y, 0f) * v3;
 
             Vector3 velocity = characterMotor.movement.velocity;
