@@ -201,6 +201,7 @@ public class ManInventory
 	{
 		MissionData aMissionData = MissionManager.GetMissionData(aMission);
 		items = new List<string>(aMissionData.monsterMission.manDefenses);
+		itemIndex = Mathf.Clamp(itemIndex, 0, Mathf.Max(0, items.Count - 1));
 		currentItem = items.Count > 0 ? items[itemIndex] : "None";
 		FieldInfo[] aType = GetType().GetFields();
 		foreach (FieldInfo aField in aType)
@@ -228,6 +229,7 @@ public class ManInventory
 		else
 			items = new List<string> { anSplitScreenUnit };
 		
+		itemIndex = Mathf.Clamp(itemIndex, 0, Mathf.Max(0, items.Count - 1));
 		currentItem = items.Count > 0 ? items[itemIndex] : "None";
 		
 		FieldInfo[] aType = GetType().GetFields();
