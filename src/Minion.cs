@@ -28,7 +28,7 @@ public class Minion : MonoBehaviour
 		characterController.center = new Vector3( 0, 1.5f, 0 );
 
 		minion = Loader.LoadGameObject( "Monster/" + minionData.prefab + "_Prefab" );
-		minion.transform.parent = gameObject.transform;
+		minion.transform.SetParent( gameObject.transform, false );
 		
 		gameObject.transform.position = aPosition;
 		
@@ -76,6 +76,7 @@ public class Minion : MonoBehaviour
 	{
 		// A man within manAttackRange always wins. Otherwise the current target is kept until its
 		// building is destroyed.
+		bool targetWasMan = targetIsMan;
 		targetIsMan = false;
 
 		Vector3 positionCopy = gameObject.transform.position;
@@ -86,7 +87,7 @@ public class Minion : MonoBehaviour
 			target = closestMan.gameObject;
 			targetIsMan = true;
 		}
-		else if( target == null )
+		else if( target == null || targetWasMan == true )
 		{
 			target = MinionManager.GetMostImportantTarget( gameObject.transform.position );
 		}
