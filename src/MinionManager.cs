@@ -115,7 +115,7 @@ public class MinionManager
 	public static void SetMinionsActive( bool aState, bool aDestroy )
 	{
 		// Goes backwards because destroying removes entries from the list. The list is cleared
-		// afterwards even for minions that were only deactivated.
+		// afterwards only when the minions are destroyed.
 		for ( int i = minions.Count - 1; i >= 0; i-- )
 		{
 			Minion minion = minions[ i ];
@@ -125,7 +125,10 @@ public class MinionManager
 			}
 			minion.SetMinionActive( aState, aDestroy );
 		}
-		minions.Clear();
+		if( aDestroy )
+		{
+			minions.Clear();
+		}
 	}
 	
 	public static void Reset()
