@@ -5,6 +5,7 @@ public class MissionVisualizer : MonoBehaviour
     public MissionData mission;
     public MissionProgressData currentMissionProgress;
     public System.Collections.Generic.List<MissionProgressData> missionProgress;
+    private float msRemainder;
 
     public void Initialize()
     {
@@ -17,8 +18,10 @@ public class MissionVisualizer : MonoBehaviour
 
         if (MissionManager.missionActive)
         {
-            // Adds whole milliseconds per frame: a 0.0167 s frame adds 16, the fraction dropped.
-            int lTemp = (int)(Time.deltaTime * 1000.0f);
+            // Adds whole milliseconds per frame; the fraction is carried to the next frame.
+            float lMs = Time.deltaTime * 1000.0f + msRemainder;
+            int lTemp = (int)lMs;
+            msRemainder = lMs - lTemp;
             MissionManager.missionData.time += lTemp;
         }
     }
