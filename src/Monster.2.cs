@@ -1277,9 +1277,13 @@ public class Monster : MonoBehaviour
 			{
 				if (aState)
 				{
+					if (!bodyPartsMaterials.ContainsKey(bodyPart.gameObject))
+					{
+						bodyPartsMaterials[bodyPart.gameObject] = new List<Material> { bodyPart.sharedMaterial };
+					}
 					bodyPart.sharedMaterial = invisibleMaterial;
 				}
-				else
+				else if (bodyPartsMaterials.ContainsKey(bodyPart.gameObject))
 				{
 					// Restores only visible renderers, from slot 0 of the stored materials.
 					bodyPart.sharedMaterial = bodyPartsMaterials[bodyPart.gameObject][0];
