@@ -919,6 +919,10 @@ public class MonsterAIInput : MonsterInputController
         if (!target && (buildings.Count > 0))
         {
             UpdateBuildings();
+            if (buildings.Count == 0)
+            {
+                return;
+            }
 
             target = buildings[0];
             targetType = TargetType.BUILDING;
