@@ -261,9 +261,9 @@ public static class MonsterBuilder{
 	//Restores Profile back to default
 	public static void RestoreCustomDataToDefaultData(string aMonsterName)
 	{
-		// If the name is not found, index stays 0 and the first entry is overwritten.
+		// If the name is not found, index stays -1 and the default entry is appended.
 		int amount = monsterData.Count;
-		int index = 0;
+		int index = -1;
 		for(int i = 0; i < amount; i++)
 		{
 			MonsterData data = monsterData[i];
@@ -281,7 +281,10 @@ public static class MonsterBuilder{
 		deafultData.nameData = new MonsterNameData(deafultData.displayName);
 		deafultData.typeData = GenericFunctionsScript.ParseDictionaryToClass(Data.Shared["MonsterType"].d[deafultData.type].d, string.Empty, new MonsterTypeData()) as MonsterTypeData;
 		EvaluateMonster(deafultData);
-		monsterData[index] = deafultData;
+		if(index < 0)
+			monsterData.Add(deafultData);
+		else
+			monsterData[index] = deafultData;
 	}
 	
 	public static MonsterData GetDefaultMonsterData(string aMonsterName)
