@@ -164,7 +164,9 @@ public class MonsterDashAttack : MonoBehaviour {
 			dashActive = false;
 			Destroy(dashObject);
 			Destroy(dashMaterial);
-			if(!monster.monsterData.AI)
+			if(monster.monsterData.AI)
+				this.Destroy();
+			else
 				sourceFov = cameraScript.follow.fov;
 		}
 		else
