@@ -19,10 +19,10 @@ public class MonsterDeathRayData : MonsterSpecialAttackData
 
     public void Initialize(GameObject anOwner)
     {
-        ProjectileData projData = new ProjectileData();
-        projData.sender = projData.owner = anOwner;
+        projectileData = new ProjectileData();
+        projectileData.sender = projectileData.owner = anOwner;
 
-        HitData hitData = new HitData();
+        hitData = new HitData();
     }
 
     public void AreaDamage(Vector3 aPosition, float aDamage)
