@@ -45,8 +45,8 @@ public class MonsterInventory
     {
         items = GetInventoryAsList(aCheckUnlockedSpecialAttacks, aDisregardEmpty);
         allItems = GetFullInventory();
-        // This throws if the resulting list is empty or itemIndex is out of range.
-        currentItem = items[itemIndex];
+        // This throws if itemIndex is out of range of a non-empty list.
+        currentItem = items.Count > 0 ? items[itemIndex] : "None";
     }
 
     public bool IsAvailable(string aSpecialAttack)
@@ -319,7 +319,8 @@ public class MonsterInventory
             }
         }
 
-        // itemIndex is not clamped to the new list, so a stale index can throw here.
+        // itemIndex is clamped to the new list before it is read.
+        if(items.Count > 0) itemIndex = Mathf.Clamp(itemIndex, 0, items.Count - 1);
         currentItem = items.Count > 0 ? items[itemIndex] : "None";
 
         if(aLocalMultiplayer)
