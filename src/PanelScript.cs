@@ -144,7 +144,6 @@ public class PanelScript : MonoBehaviour
                 trigger.triggers.Add(entryPoint);
                 entryPoint.callback.AddListener((eventData) => { Scripts.interfaceScript.OnButton(buttonGo); });
             }
-            else return;
         }
     }
 
