@@ -340,15 +340,15 @@ public class PickUpManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Returns null when no roll succeeds. With no known character, monsters[0] is used, so a
-    /// monster must exist.
+    /// Returns null when no roll succeeds. With no known character, or a character without a
+    /// monster, monsters[0] is used, so a monster must exist.
     /// </summary>
     public static PickUpData GetEvaluatedMonsterPickup(GameObject aTarget) {
         Man _man;
         Monster _monster = null;
 
         CharacterData _cData = CharacterManager.GetCharacter(aTarget);
-        if (_cData != null)
+        if (_cData != null && _cData.monster != null)
         {
             _monster = _cData.monster;
         }
