@@ -212,6 +212,7 @@ public class SettingsPanel : MonoBehaviour
 		{
 			// Destroy is deferred to the end of the frame, so the old tabs still exist under
 			// navigation while the new ones are added.
+			child.name = string.Empty;
 			Destroy(child.gameObject);
 		}
 
@@ -267,8 +268,8 @@ public class SettingsPanel : MonoBehaviour
 		// Show Category Selection
 		foreach (Transform child in navigation.transform)
 		{
-            // Old tabs pending destruction still get recolored; Find below returns the first child
-            // with the category's name.
+            // Old tabs pending destruction still get recolored; they have lost their names, so Find
+            // below returns the new tab with the category's name.
             child.GetComponent<UISprite>().color = darkColor;
 		}
         currentCategoryButton = navigation.transform.Find(category).gameObject;
