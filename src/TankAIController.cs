@@ -163,7 +163,7 @@ public class TankAIController : UnitInputController {
                                     grenades--;
                                     hitData = new HitData();
                                     hitData.gameObject = targetData.gameObject;
-                                    hitData.position = targetData.gameObject.transform.position;
+                                    hitData.position = targetData.gameObject != null ? targetData.gameObject.transform.position : targetData.position;
                                     tank.Fire2(hitData);
                                     tankData.currentRof2 = tankData.rof2 * 0.025f; 
                                 }
