@@ -95,7 +95,9 @@ public class UnitCrashEffect : MonoBehaviour
 			this.effect.StopInChildren();
 			this.effect.AddComponent<DestroyOnParticlesDone>().Initialize();
 		}
-		this.crashSoundData.Destroy();
+		if(this.crashSoundData != null) {
+			this.crashSoundData.Destroy();
+		}
 		UnityEngine.Object.Destroy(this);
 	}
 }
