@@ -438,7 +438,7 @@ public class Unit : MonoBehaviour
 		lastDamagedBy = aProjectileData.owner;
 		// Destroy can run here and the lines below still execute. They operate on an object that
 		// Unity only removes at the end of the frame.
-		if (unitData.health <= 0) { Destroy(); }
+		if (unitData.health <= 0) { unitData.destroyed = true; Destroy(); }
 		
 		if (unitData.health <= 10) { AddDamageEffect(); }
 		
@@ -527,6 +527,7 @@ public class Unit : MonoBehaviour
 				gameObject.AddComponent<UnitDestroyOnCollision>().Initialize(this);
 			}
 			else {
+				unitData.destroyed = true;
 				Destroy();
 			}
 		}
