@@ -157,6 +157,8 @@ public class CityTests
 		Assert.Equal(20, car.GetComponent<Destructible>().destructibleData.health);
 		Assert.Equal(miscHealth - 30, score.miscHealth);
 		Shoot(car, man.gameObject, 100);
+		// A second shot in the same frame finds it already broken.
+		Shoot(car, man.gameObject, 100);
 		Assert.Equal(miscHealth - 50, score.miscHealth);
 		Assert.Equal(cityHealth - 50, score.cityHealth);
 		Assert.Equal(debris + 1, PoolManager.pools["Destruction_PS"].used.Count);

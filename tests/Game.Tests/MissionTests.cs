@@ -79,7 +79,7 @@ public class MissionTests
 		Assert.True(Data.pausingAllowed);
 		int time = MissionManager.missionData.time;
 		GameHost.Frames(60);
-		Assert.InRange(MissionManager.missionData.time - time, 900, 1000);
+		Assert.InRange(MissionManager.missionData.time - time, 999, 1000);
 	}
 
 	[Fact]

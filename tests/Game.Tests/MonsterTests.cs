@@ -355,6 +355,20 @@ public class MonsterTests
 	}
 
 	[Fact]
+	public void WhatTheDeathRayBreaksScoresForTheMonster()
+	{
+		Monster monster = Play("Browser", Holding("DeathRay", 1));
+		Select(monster, "DeathRay");
+		AimDown(monster);
+		GameObject car = GameObject.Find("MiscCar_Prefab");
+		car.transform.position = monster.hitData.position;
+		Press(monster, "Special");
+		Assert.True(Until(monster, State.IDLE));
+		Assert.True(car == null);
+		Assert.Equal(50, GameData.monsterScore);
+	}
+
+	[Fact]
 	public void AFartLeavesAPoisonCloudAtThePelvisThatIsLetGoWhenItEnds()
 	{
 		Monster monster = Play("Browser", Holding("Fart", 1));

@@ -154,8 +154,11 @@ public class SettingsTests
 		InterfaceScript ui = BuildSettingsScene();
 		OpenSettings(ui);
 		Press(ui, "Navigation/Audio");
+		Color selected = ui.settingsPanel.transform.Find("Navigation/Audio").GetComponent<UISprite>().color;
 
 		Press(ui, "Window/Language/Value");
+		// The rebuilt tabs show the category, not the old ones going that frame.
+		Assert.Equal(selected, ui.settingsPanel.transform.Find("Navigation/Audio").GetComponent<UISprite>().color);
 		Assert.Equal("Dutch", Localization.language);
 		Assert.Equal("Dutch", ProfileManager.settingsData.audioSettings.language);
 		Assert.Equal("NEDERLANDS", ValueText(ui, "Language"));
