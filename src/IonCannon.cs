@@ -343,7 +343,7 @@ public class IonCannon : MonoBehaviour
         hitResult = Physics.Raycast(rayCastRay, out rayCastHit, 350f, layerMask);
         if (hitResult)
         {
-            base.transform.position = base.transform.position = base.transform.position.SetY(rayCastHit.point.y);
+            base.transform.position = base.transform.position.SetY(rayCastHit.point.y);
         }
 
         transform.Rotate(0f, startRotation * delta, 0f);

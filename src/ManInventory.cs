@@ -212,7 +212,7 @@ public class ManInventory
 			}
 			if (!items.Contains(aField.Name))
 			{
-				aField.SetValue(this, Convert.ToInt32(0));
+				aField.SetValue(this, 0);
 			}
 		}
 	}
@@ -241,7 +241,7 @@ public class ManInventory
 			}
 			if (items.Contains(aField.Name))
 			{
-				aField.SetValue(this, Convert.ToInt32(anAmount));
+				aField.SetValue(this, anAmount);
 			}
 		}
 	}

@@ -107,7 +107,7 @@ public static class MissionManager
 
 		// GetMissionData also writes the static field itself, so this assignment changes nothing
 		// extra.
-		missionData = missionData = GetMissionData(aMission);
+		missionData = GetMissionData(aMission);
 		currentMissionProgress = GetMissionProgress(aMission);
 		missionVisualizer.mission = missionData;
 		missionVisualizer.currentMissionProgress = currentMissionProgress;

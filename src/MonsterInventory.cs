@@ -184,7 +184,7 @@ public class MonsterInventory
                 }
                 else 
                 {
-                    field.SetValue(this, Convert.ToInt32(0));
+                    field.SetValue(this, 0);
                 }
             }
             else if(aDisregardEmpty)
@@ -342,7 +342,7 @@ public class MonsterInventory
                 }
                 else 
                 {
-                    field.SetValue(this, Convert.ToInt32(0));
+                    field.SetValue(this, 0);
                 }
             }
         }
@@ -365,7 +365,7 @@ public class MonsterInventory
                 {
                     // Outside local multiplayer, the allowed attacks keep their counts and only
                     // the others are zeroed.
-                    field.SetValue(this, Convert.ToInt32(0));
+                    field.SetValue(this, 0);
                 }
             }
         }
