@@ -6,13 +6,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 42: the cheat text typed on the menu, the menu cheats and the medal cheats. Job 43: the
-/// streamer unlock by clicking a menu figure. Job 44: the in-level cheats.
+/// The cheat text typed on the menu, the menu cheats and the medal cheats; the streamer unlock by
+/// clicking a menu figure; the in-level cheats.
 /// </summary>
 public class CheatTests
 {
 	[Fact]
-	public void Job42_TypingTheCheatTextOnTheMenuEnablesCheats()
+	public void TypingTheCheatTextOnTheMenuEnablesCheats()
 	{
 		InterfaceScript ui = BootMenu();
 		Data.muteAllSound = true;
@@ -35,7 +35,7 @@ public class CheatTests
 	[InlineData(true, true, new[] { "fifteen letters", "xformisthebest", "\r" })]
 	[InlineData(false, true, new[] { "xformisthebes", "tt", "\r" })]
 	[InlineData(false, false, new[] { "xformisthebest", "\r" })]
-	public void Job42_OnlyTheWholeCheatTextOnTheMenuFollowedByEnterCounts(bool anEnabled, bool aMenuOpen, string[] someFrames)
+	public void OnlyTheWholeCheatTextOnTheMenuFollowedByEnterCounts(bool anEnabled, bool aMenuOpen, string[] someFrames)
 	{
 		InterfaceScript ui = BootMenu();
 		if (!aMenuOpen)
@@ -49,7 +49,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job42_MenuCheatKeysWorkInDebugModeAndUnlockEverything()
+	public void MenuCheatKeysWorkInDebugModeAndUnlockEverything()
 	{
 		InterfaceScript ui = BootMenu();
 		int money = GameData.manMoney;
@@ -73,7 +73,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job42_MissionAndRetroCheatsCompleteTheMissionUnlockARetroModeAndSave()
+	public void MissionAndRetroCheatsCompleteTheMissionUnlockARetroModeAndSave()
 	{
 		BootMenu();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
@@ -94,7 +94,7 @@ public class CheatTests
 	[Theory]
 	[InlineData("Man", "SupplyDrop")]
 	[InlineData("Monster", "Blob")]
-	public void Job42_ThirtyMissionsCheatCompletesAndUnlocksTheSidesThirtyMissionsAndSavesThem(string aSide, string aLastUnlock)
+	public void ThirtyMissionsCheatCompletesAndUnlocksTheSidesThirtyMissionsAndSavesThem(string aSide, string aLastUnlock)
 	{
 		// Back on the menu after a mission, the cheat gives each mission's unlocks as well.
 		StartMission(aSide);
@@ -115,7 +115,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job42_MedalCheatKeysGiveTheShownPagesMedalsInsteadOfTheMenuCheats()
+	public void MedalCheatKeysGiveTheShownPagesMedalsInsteadOfTheMenuCheats()
 	{
 		InterfaceScript ui = BootMenu();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
@@ -137,7 +137,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job43_ExplodingTheSecondToLastMenuFigureUnlocksEverythingForStreamers()
+	public void ExplodingTheSecondToLastMenuFigureUnlocksEverythingForStreamers()
 	{
 		InterfaceScript ui = BootMenu();
 		Camera camera = Figures(3);
@@ -163,7 +163,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job43_ClicksFurtherApartThanThreeTenthsOfASecondStartTheCountAgain()
+	public void ClicksFurtherApartThanThreeTenthsOfASecondStartTheCountAgain()
 	{
 		BootMenu();
 		Figures(2);
@@ -181,7 +181,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job44_LevelCheatKeysMoveTheCameraAndFogGivePickUpsCallStrikesAndKillTheMonster()
+	public void LevelCheatKeysMoveTheCameraAndFogGivePickUpsCallStrikesAndKillTheMonster()
 	{
 		StartMission("Man");
 		Man man = CharacterManager.men[0];
@@ -240,7 +240,7 @@ public class CheatTests
 	}
 
 	[Fact]
-	public void Job44_MonsterCheatKeysScaleTheMonsterWithinItsLimitsAndWin()
+	public void MonsterCheatKeysScaleTheMonsterWithinItsLimitsAndWin()
 	{
 		StartMission("Monster");
 		MonsterData monsterData = Scripts.monsterScript.monsterData;
@@ -259,7 +259,7 @@ public class CheatTests
 	[Theory]
 	[InlineData(KeyCode.L, "DefeatMan")]
 	[InlineData(KeyCode.Quote, "DeathMonster")]
-	public void Job44_LossCheatKeysEndTheMissionOnTheGameOverScreen(KeyCode aKey, string aResult)
+	public void LossCheatKeysEndTheMissionOnTheGameOverScreen(KeyCode aKey, string aResult)
 	{
 		StartMission("Man");
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 30-33: the city (destructibles, buildings, city health, score), civilians, crates and
+/// The city (destructibles, buildings, city health, score), civilians, crates and
 /// pick-ups, run in the frame loop of a level built by MissionScenes.
 /// </summary>
 public class CityTests
@@ -113,7 +113,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job30_MonsterStompBreaksAHouseWhichSinksScoresReleasesCiviliansAndWinsTheCity()
+	public void MonsterStompBreaksAHouseWhichSinksScoresReleasesCiviliansAndWinsTheCity()
 	{
 		Monster monster = MonsterLevel();
 		MissionScoreData score = MissionManager.missionData.missionScore;
@@ -144,7 +144,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job30_PropDamageIsCappedAtItsHealthAndBreaksItIntoDebris()
+	public void PropDamageIsCappedAtItsHealthAndBreaksItIntoDebris()
 	{
 		Man man = ManLevel();
 		MissionScoreData score = MissionManager.missionData.missionScore;
@@ -171,7 +171,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job30_BuildingShakesOnlyOnHitsOverFiveAndSettlesBack()
+	public void BuildingShakesOnlyOnHitsOverFiveAndSettlesBack()
 	{
 		Man man = ManLevel();
 		MissionScoreData score = MissionManager.missionData.missionScore;
@@ -196,7 +196,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job30_InAManMissionAWreckedLandmarkLeavesTheMonsterARandomAttack()
+	public void InAManMissionAWreckedLandmarkLeavesTheMonsterARandomAttack()
 	{
 		Level("Man", true, true);
 		Man man = CharacterManager.men[0];
@@ -218,7 +218,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job31_ACivilianPanicsRunsAndIsRescuedByTheManForHisScore()
+	public void ACivilianPanicsRunsAndIsRescuedByTheManForHisScore()
 	{
 		Man man = ManLevel();
 		GameObject proxy = CivilianManager.AddCivilian("Civilian1", man.transform.position + Vector3.right, Vector3.right);
@@ -238,7 +238,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job31_CivilianIsGrabbedAndEatenOrShotDeadOrFloatsOrFallsOut()
+	public void CivilianIsGrabbedAndEatenOrShotDeadOrFloatsOrFallsOut()
 	{
 		Monster monster = MonsterLevel();
 		GameObject grabbed = CivilianManager.AddCivilian("Civilian3", new Vector3(100, 0, 100), Vector3.forward);
@@ -271,7 +271,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job31_CiviliansLeaveBuildingsBesideTheirWallsAndTheHundredAndFirstRetiresTheOldest()
+	public void CiviliansLeaveBuildingsBesideTheirWallsAndTheHundredAndFirstRetiresTheOldest()
 	{
 		ManLevel();
 		Bounds bounds = new Bounds(Vector3.zero, new Vector3(10, 10, 20));
@@ -296,7 +296,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job32_TimedCrateDropsAtItsDummyDeploysAndGivesAPickUpWhenShot()
+	public void TimedCrateDropsAtItsDummyDeploysAndGivesAPickUpWhenShot()
 	{
 		Man man = ManLevel();
 		CratePrefab();
@@ -324,7 +324,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job32_ShotParachuteDropsTheCrateWhichLandsWithoutLoot()
+	public void ShotParachuteDropsTheCrateWhichLandsWithoutLoot()
 	{
 		Man man = ManLevel();
 		CratePrefab();
@@ -349,7 +349,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job32_GridDropAndFrenzyComeOnceEachOnTheirMissionTimers()
+	public void GridDropAndFrenzyComeOnceEachOnTheirMissionTimers()
 	{
 		ManLevel();
 		CratePrefab();
@@ -383,7 +383,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_ManWalkingOntoAHealthPickUpIsHealedAndThePickUpGoes()
+	public void ManWalkingOntoAHealthPickUpIsHealedAndThePickUpGoes()
 	{
 		Man man = ManLevel();
 		float maxHealth = man.manData.maxHealth;
@@ -401,7 +401,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_RewardsGiveLivesMaxWeaponAndCashToTheManButMonsterPickUpsStay()
+	public void RewardsGiveLivesMaxWeaponAndCashToTheManButMonsterPickUpsStay()
 	{
 		Man man = ManLevel();
 		int lives = man.manData.lives;
@@ -425,7 +425,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_AManLowOnHealthIsSentAHeartWhereHeSeesItUnlessOneLiesNear()
+	public void AManLowOnHealthIsSentAHeartWhereHeSeesItUnlessOneLiesNear()
 	{
 		Man man = ManLevel();
 		Transform view = man.manData.camera.transform;
@@ -450,7 +450,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_TheMonsterLowInAStandingCityIsSentHealthAndItsTreasureScores()
+	public void TheMonsterLowInAStandingCityIsSentHealthAndItsTreasureScores()
 	{
 		Monster monster = MonsterLevel();
 		float maxHealth = monster.monsterData.maxHealth;
@@ -479,7 +479,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_AMonsterWithoutSpecialAttacksTakesARandomOneFromItsPickUpOnce()
+	public void AMonsterWithoutSpecialAttacksTakesARandomOneFromItsPickUpOnce()
 	{
 		Level("Monster", aNoSpecialAttacks: true);
 		Monster monster = CharacterManager.monsters[0];
@@ -494,7 +494,7 @@ public class CityTests
 	}
 
 	[Fact]
-	public void Job33_APickUpListWithRandomDropsOneOfTheRestElseAllScattered()
+	public void APickUpListWithRandomDropsOneOfTheRestElseAllScattered()
 	{
 		ManLevel();
 		int before = PickUpManager.pickUps.Count;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 45: the debug overlay (DebugManager, DebugPanel) and the frame counter (FPSCounter, FPSPanel).
+/// The debug overlay (DebugManager, DebugPanel) and the frame counter (FPSCounter, FPSPanel).
 /// </summary>
 public class DebugToolsTests
 {
@@ -21,7 +21,7 @@ public class DebugToolsTests
 	}
 
 	[Fact]
-	public void Job45_InDebugModeTheOverlayShowsTheGameDataAndTheFrameRate()
+	public void InDebugModeTheOverlayShowsTheGameDataAndTheFrameRate()
 	{
 		InterfaceScript ui = BootMenuWithOverlay();
 		ProfileManager.settingsData.gameSettings.debugMode = true;
@@ -40,7 +40,7 @@ public class DebugToolsTests
 	}
 
 	[Fact]
-	public void Job45_OverlayKeysNeedDebugModeAndTheTextHidesWhenEitherSwitchIsOff()
+	public void OverlayKeysNeedDebugModeAndTheTextHidesWhenEitherSwitchIsOff()
 	{
 		InterfaceScript ui = BootMenuWithOverlay();
 
@@ -62,7 +62,7 @@ public class DebugToolsTests
 	}
 
 	[Fact]
-	public void Job45_InALevelTheOverlayAlsoShowsTheMission()
+	public void InALevelTheOverlayAlsoShowsTheMission()
 	{
 		InterfaceScript menu = BootMenuWithOverlay();
 		ProfileManager.settingsData.gameSettings.debugMode = true;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 18, 49 and 50: controllers assigned to players, menu input and cursor, and rumble.
+/// Controllers assigned to players, menu input and cursor, and rumble.
 /// </summary>
 public class InputTests
 {
@@ -26,7 +26,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job49_AConnectedJoystickDrivesTheMenuAndHidesTheCursor()
+	public void AConnectedJoystickDrivesTheMenuAndHidesTheCursor()
 	{
 		InterfaceScript ui = BootMenu();
 		GameObject selected = MenuTests.Button(ui.menuPanel, "PlayButton");
@@ -51,7 +51,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job49_TheMouseShowsTheCursorOnlyOutsideTheGameAndCinematics()
+	public void TheMouseShowsTheCursorOnlyOutsideTheGameAndCinematics()
 	{
 		InterfaceScript ui = BootMenu();
 		System.SetButton("UISubmit", true, ReInput.controllers.Mouse);
@@ -73,7 +73,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job49_AnUnpluggedJoystickLeavesThePlayerAndAPluggedOneJoinsHim()
+	public void AnUnpluggedJoystickLeavesThePlayerAndAPluggedOneJoinsHim()
 	{
 		BootMenu();
 		Joystick first = ReInput.ConnectJoystick("First");
@@ -94,7 +94,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job49_PlayersAreHandedOutOnceUntilTheReset()
+	public void PlayersAreHandedOutOnceUntilTheReset()
 	{
 		BootMenu();
 		Assert.Equal(InputManager.player1, InputManager.GetPlayer("Man"));
@@ -109,7 +109,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job18_AChangedControlSchemeReassignsBothPlayersControllers()
+	public void AChangedControlSchemeReassignsBothPlayersControllers()
 	{
 		GameHost.Boot();
 		Joystick pad = ReInput.ConnectJoystick("Pad");
@@ -140,7 +140,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job18_SensitivityAndInvertReachTheGame()
+	public void SensitivityAndInvertReachTheGame()
 	{
 		GameHost.Boot();
 		ControlsSettings controls = ProfileManager.settingsData.controlsSettings;
@@ -164,7 +164,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job50_RumbleSendsTheWeaponsStrengthToThePlayersJoystick()
+	public void RumbleSendsTheWeaponsStrengthToThePlayersJoystick()
 	{
 		BootMenu();
 		Joystick pad = ReInput.ConnectJoystick("Pad");
@@ -182,7 +182,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job50_NoRumbleWithVibrationOffOrTheKeyboardUsedLast()
+	public void NoRumbleWithVibrationOffOrTheKeyboardUsedLast()
 	{
 		BootMenu();
 		Joystick pad = ReInput.ConnectJoystick("Pad");
@@ -200,7 +200,7 @@ public class InputTests
 	}
 
 	[Fact]
-	public void Job50_AnExplosionRumblesEachManByHisOwnDistance()
+	public void AnExplosionRumblesEachManByHisOwnDistance()
 	{
 		BootMenu();
 		CharacterManager.Initialize();

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 34, the level attacks on their timers and called by hand, and job 36, the AI units that
+/// The level attacks on their timers and called by hand, and the AI units that
 /// defend the city in a Monster mission, run in the frame loop of a level built by MissionScenes.
 /// </summary>
 public class LevelAttackTests
@@ -80,7 +80,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_ScriptedAirstrikeCountsDownWarnsAndDropsTenBombsInALine()
+	public void ScriptedAirstrikeCountsDownWarnsAndDropsTenBombsInALine()
 	{
 		Level("Man");
 		LevelAttackData airstrike = LevelAttackManager.availableAttacks[0];
@@ -110,7 +110,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_ArtilleryFiresTwoBarragesAroundTheMonsterWithACoolDownBetween()
+	public void ArtilleryFiresTwoBarragesAroundTheMonsterWithACoolDownBetween()
 	{
 		Level("Monster");
 		Monster monster = CharacterManager.monsters[0];
@@ -139,7 +139,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_AttackCountDownsStandStillWhilePausedAndStopWhenTheMissionEnds()
+	public void AttackCountDownsStandStillWhilePausedAndStopWhenTheMissionEnds()
 	{
 		Level("Man");
 		LevelAttackData airstrike = LevelAttackManager.availableAttacks[0];
@@ -161,7 +161,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_BlastHitsWhatIsInItsRadiusOnceAndSparesTheRest()
+	public void BlastHitsWhatIsInItsRadiusOnceAndSparesTheRest()
 	{
 		Level("Man");
 		Destructible car = GameObject.Find("MiscCar_Prefab").GetComponent<Destructible>();
@@ -178,7 +178,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_CheatCalledAirstrikeBombsWhereTheManAimsAndEndsItself()
+	public void CheatCalledAirstrikeBombsWhereTheManAimsAndEndsItself()
 	{
 		Level("Man");
 		Man man = CharacterManager.men[0];
@@ -210,7 +210,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_NukeRisesAndItsBlastFlattensEverythingInReach()
+	public void NukeRisesAndItsBlastFlattensEverythingInReach()
 	{
 		Level("Monster");
 		Monster monster = CharacterManager.monsters[0];
@@ -231,7 +231,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job34_IonCannonBuildsUpFollowsTheMonsterBurnsItAndGoes()
+	public void IonCannonBuildsUpFollowsTheMonsterBurnsItAndGoes()
 	{
 		Level("Monster");
 		Monster monster = CharacterManager.monsters[0];
@@ -263,7 +263,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job36_DefenceUnitsFindAimAtAndShootTheMonster()
+	public void DefenceUnitsFindAimAtAndShootTheMonster()
 	{
 		Level("Monster");
 		Monster monster = CharacterManager.monsters[0];
@@ -290,7 +290,7 @@ public class LevelAttackTests
 	}
 
 	[Fact]
-	public void Job36_UnitsHoldFireOutOfRangeOrBehindABuildingAndAWreckedOneScoresForTheMonster()
+	public void UnitsHoldFireOutOfRangeOrBehindABuildingAndAWreckedOneScoresForTheMonster()
 	{
 		Level("Monster");
 		Monster monster = CharacterManager.monsters[0];

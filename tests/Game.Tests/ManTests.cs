@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 22, 23, 24 and 29: the Man as MissionManager adds him (CharacterManager.AddCharacter) to a
+/// The Man as MissionManager adds him (CharacterManager.AddCharacter) to a
 /// level whose game panel starts the mission, run in the frame loop.
 /// </summary>
 public class ManTests

@@ -6,8 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 39: medals and achievements (progress, obtained once, the overview, the save, the report to
-/// Steam). Job 48: the Steam stats, achievements and leaderboards tester over the Steamworks
+/// Medals and achievements (progress, obtained once, the overview, the save, the report to
+/// Steam), and the Steam stats, achievements and leaderboards tester over the Steamworks
 /// stand-in.
 /// </summary>
 public class MedalTests : IDisposable
@@ -27,7 +27,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job39_MedalIsCountedObtainedOnceShownSavedAndReportedToSteam()
+	public void MedalIsCountedObtainedOnceShownSavedAndReportedToSteam()
 	{
 		InterfaceScript ui = BootMenu(aSteam: true);
 
@@ -63,7 +63,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job39_MoneyMedalKeepsTheHighestTotalUpToItsTarget()
+	public void MoneyMedalKeepsTheHighestTotalUpToItsTarget()
 	{
 		InterfaceScript ui = BootMenu();
 		int target = Data.Shared["Medals"].d["Medal7"].d["Data"].i;
@@ -87,7 +87,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job39_CountedMedalsStopAtTheirTargetAndKeysWithoutMedalChangeNothing()
+	public void CountedMedalsStopAtTheirTargetAndKeysWithoutMedalChangeNothing()
 	{
 		InterfaceScript ui = BootMenu();
 		int target = Data.Shared["Medals"].d["Medal18"].d["Data"].i;
@@ -106,7 +106,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job48_InDebugModeCtrlShiftZOpensTheTesterWhoseButtonsReachSteam()
+	public void InDebugModeCtrlShiftZOpensTheTesterWhoseButtonsReachSteam()
 	{
 		OpenTester();
 
@@ -132,7 +132,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job48_StatsAreStoredOnceTheyArrivedAndTheTesterTogglesOnlyInDebugMode()
+	public void StatsAreStoredOnceTheyArrivedAndTheTesterTogglesOnlyInDebugMode()
 	{
 		BootMenu(aSteam: true);
 		SteamWrapperHelper steam = GameObject.Find("_SteamWrapper").GetComponent<SteamWrapperHelper>();
@@ -156,7 +156,7 @@ public class MedalTests : IDisposable
 	}
 
 	[Fact]
-	public void Job48_EachSideShowsOnlyItsStatsAndResetAsksForThemAgain()
+	public void EachSideShowsOnlyItsStatsAndResetAsksForThemAgain()
 	{
 		SteamWrapperHelper steam = OpenTester();
 		SteamUserStats.SetStat("MONSTER_STAT_3", 7);

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 3, 4, 5 and 51: the menu scene's interface, its panels, dialogs, About, end credits and the
+/// The menu scene's interface, its panels, dialogs, About, end credits and the
 /// UI's fit to screen and input device.
 /// </summary>
 public class MenuTests
@@ -148,7 +148,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job3_CustomDialogShowsItsTextsAndItsButtonClosesIt()
+	public void CustomDialogShowsItsTextsAndItsButtonClosesIt()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -173,7 +173,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job3_QueuedDialogsShowOneAfterAnotherAndANameQueuesOnce()
+	public void QueuedDialogsShowOneAfterAnotherAndANameQueuesOnce()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene("MonsterSelect", "ManShop");
@@ -210,7 +210,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job2_TheBootGoesThroughLoadingAndTheSplashToTheMainMenu()
+	public void TheBootGoesThroughLoadingAndTheSplashToTheMainMenu()
 	{
 		GameHost.Boot();
 		// The Loading scene's object, as the scene holds it.
@@ -234,7 +234,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job3_MainMenuButtonsOpenTheirPanelsWhoseBackButtonsReturnAndQuitQuits()
+	public void MainMenuButtonsOpenTheirPanelsWhoseBackButtonsReturnAndQuitQuits()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -258,7 +258,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job3_StartMenuOpensTheSkipToPanelAndShowsTheMoney()
+	public void StartMenuOpensTheSkipToPanelAndShowsTheMoney()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -277,7 +277,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job4_AboutUnlocksTheCreditsOfAnObtainedMedalAndItsButtonOpensThem()
+	public void AboutUnlocksTheCreditsOfAnObtainedMedalAndItsButtonOpensThem()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -302,7 +302,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job4_CheatsUnlockBothCredits()
+	public void CheatsUnlockBothCredits()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -317,7 +317,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job5_EndCreditsRollToTheEndAndBackReturnsToTheMenu()
+	public void EndCreditsRollToTheEndAndBackReturnsToTheMenu()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -347,7 +347,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job5_SkipShowsTheBackButtonAndArrowKeysScrollWithinTheCredits()
+	public void SkipShowsTheBackButtonAndArrowKeysScrollWithinTheCredits()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -372,7 +372,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job51_PanelsScaleWithTheScreenWidthAndTheInterfaceFlagsTheChange()
+	public void PanelsScaleWithTheScreenWidthAndTheInterfaceFlagsTheChange()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();
@@ -396,7 +396,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void Job51_ControllerHintShowsOnTheSelectedButtonWhileAJoystickIsUsed()
+	public void ControllerHintShowsOnTheSelectedButtonWhileAJoystickIsUsed()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildMenuScene();

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 28: monsters built from their part sets and skins (MonsterBuilder), as CharacterManager.AddCharacter builds
+/// Monsters built from their part sets and skins (MonsterBuilder), as CharacterManager.AddCharacter builds
 /// them for the level and as the customise menu would change them; names from the localization table; upgrades
 /// and growth.
 /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 using State = MonsterStateMachine.State;
 
 /// <summary>
-/// Jobs 26, 27 and 37: the monster as MissionManager adds it to a monster mission (CharacterManager.AddCharacter),
+/// The monster as MissionManager adds it to a monster mission (CharacterManager.AddCharacter),
 /// played through its Rewired player in the frame loop.
 /// </summary>
 public class MonsterTests

@@ -7,7 +7,7 @@ using UnityEngine.PostProcessing;
 using Xunit;
 
 /// <summary>
-/// Jobs 15-21: the settings screen and what each settings class applies.
+/// The settings screen and what each settings class applies.
 /// </summary>
 public class SettingsTests
 {
@@ -82,7 +82,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job15_SettingsScreenBuildsItsCategoriesAndAChangedValueIsAppliedAndSaved()
+	public void SettingsScreenBuildsItsCategoriesAndAChangedValueIsAppliedAndSaved()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -105,7 +105,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job15_CategoryStepsStopAtTheEndsAndATabShowsItsCategory()
+	public void CategoryStepsStopAtTheEndsAndATabShowsItsCategory()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -123,7 +123,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job15_SideInputCyclesTheHoveredRowWithWrapAndFloatsStepTenPercent()
+	public void SideInputCyclesTheHoveredRowWithWrapAndFloatsStepTenPercent()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -148,7 +148,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job17_LanguageRowSwitchesTheLanguageAndRelabelsTheScreen()
+	public void LanguageRowSwitchesTheLanguageAndRelabelsTheScreen()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -171,7 +171,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job20_WaterQualityOffersUltraOnlyWithCheatsAndQualityAppliesItsPreset()
+	public void WaterQualityOffersUltraOnlyWithCheatsAndQualityAppliesItsPreset()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -198,7 +198,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job20_GraphicsEffectsReachEveryCameraAndANewCameraStartsWithThem()
+	public void GraphicsEffectsReachEveryCameraAndANewCameraStartsWithThem()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -226,7 +226,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job21_VSyncHidesTheFramerateRowAndVideoValuesReachTheScreen()
+	public void VSyncHidesTheFramerateRowAndVideoValuesReachTheScreen()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -250,7 +250,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job16_DeveloperRowsShowOnlyWhileCheatsAreAllowed()
+	public void DeveloperRowsShowOnlyWhileCheatsAreAllowed()
 	{
 		GameHost.Boot();
 		InterfaceScript ui = BuildSettingsScene();
@@ -276,7 +276,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job16_GameSettingsReachTheGameAndASavedResetStartsOneFreshProfile()
+	public void GameSettingsReachTheGameAndASavedResetStartsOneFreshProfile()
 	{
 		GameHost.Boot();
 		GameSettings game = ProfileManager.settingsData.gameSettings;
@@ -303,7 +303,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job17_VolumesAndMutesReachTheAudioManager()
+	public void VolumesAndMutesReachTheAudioManager()
 	{
 		GameHost.Boot();
 		AudioGameSettings audio = ProfileManager.settingsData.audioSettings;
@@ -329,7 +329,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job19_RandomRoundsNeverRepeatAndASingleChoiceFillsTheSeries()
+	public void RandomRoundsNeverRepeatAndASingleChoiceFillsTheSeries()
 	{
 		GameHost.Boot();
 		SplitscreenSettings splitscreen = ProfileManager.settingsData.splitscreenSettings;
@@ -355,7 +355,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job19_SequentialCyclesTheUnlockedAndFixedRepeatsTheChoice()
+	public void SequentialCyclesTheUnlockedAndFixedRepeatsTheChoice()
 	{
 		GameHost.Boot();
 		SplitscreenSettings splitscreen = ProfileManager.settingsData.splitscreenSettings;
@@ -370,7 +370,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job19_SplitScreenViewLaysOutThePlayersCameras()
+	public void SplitScreenViewLaysOutThePlayersCameras()
 	{
 		GameHost.Boot();
 		MissionTests.StartSplitscreen();
@@ -387,7 +387,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job20_QualityPresetsAndASingleChangeMakesItCustom()
+	public void QualityPresetsAndASingleChangeMakesItCustom()
 	{
 		GameHost.Boot();
 		GraphicsSettings graphics = ProfileManager.settingsData.graphicsSettings;
@@ -412,7 +412,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void Job20_WaterQualityBuildsTheEffectWaterOverTheSceneWater()
+	public void WaterQualityBuildsTheEffectWaterOverTheSceneWater()
 	{
 		GameHost.Boot();
 		GameObject water = GameObject.CreatePrimitive(PrimitiveType.Cube);

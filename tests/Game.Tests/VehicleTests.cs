@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 25: the Man enters, drives, fires and leaves each kind of unit (user controllers), and the
+/// The Man enters, drives, fires and leaves each kind of unit (user controllers), and the
 /// units run on their AI controllers.
 /// </summary>
 public class VehicleTests
