@@ -70,13 +70,37 @@ public class MonsterThreatData
     void UpdateDamageData(ProjectileData aProjectileData)
     {
         // Walks backward so RemoveAt does not skip entries. Attackers that have been destroyed
-        // drop out and their damage leaves the total. The first match with the sender returns
-        // early, so entries before it are not pruned this time.
+        // drop out and their damage leaves the total and their type's total. The first match with
+        // the sender returns early, so entries before it are not pruned this time.
         for (int i = damageData.Count - 1; i >= 0; i--)
         {
             if(damageData[i].attacker == null)
             {
                 totalDamage -= damageData[i].damage;
+
+                if (damageData[i].man)
+                {
+                    manDamage -= damageData[i].damage;
+                }
+
+                switch (damageData[i].specification)
+                {
+                    case UnitData.Specifications.Ground:
+                        groundDamage -= damageData[i].damage;
+                        break;
+                    case UnitData.Specifications.Aerial:
+                        aerialDamage -= damageData[i].damage;
+                        break;
+                    case UnitData.Specifications.Water:
+                        waterDamage -= damageData[i].damage;
+                        break;
+                    case UnitData.Specifications.Explosives:
+                        explosivesDamage -= damageData[i].damage;
+                        break;
+                    case UnitData.Specifications.Troops:
+                        troopsDamage -= damageData[i].damage;
+                        break;
+                }
 
                 damageData.RemoveAt(i);
 
@@ -98,6 +122,20 @@ public class MonsterThreatData
         _data.attacker = aProjectileData.sender;
 
         _data.damage = aProjectileData.damage;
+
+        if (_data.attacker != null)
+        {
+            Unit _unit = _data.attacker.GetComponent<Unit>();
+
+            if (_unit)
+            {
+                _data.specification = _unit.unitData.specification;
+            }
+            else
+            {
+                _data.man = _data.attacker.GetComponent<Man>();
+            }
+        }
 
         damageData.Add(_data);
     }

@@ -176,10 +176,10 @@ public static class UnlockManager {
 					}
 					break;
 				case "TimeBeaten":
-					if(manOrMonster == "Man" && missionProgressData.manPerfectScore) {
+					if(manOrMonster == "Man" && missionProgressData.manTimeBeaten) {
 						reqCount++;
 					}
-					if(manOrMonster == "Monster" && missionProgressData.monsterPerfectScore) {
+					if(manOrMonster == "Monster" && missionProgressData.monsterTimeBeaten) {
 						reqCount++;
 					}
 					break;

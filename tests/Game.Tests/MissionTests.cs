@@ -392,6 +392,23 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ADestroyedAttackersDamageLeavesTheAiMonstersThreatTotalAndItsTypeShare()
+	{
+		MonsterThreatData threat = new MonsterThreatData();
+		GameObject jet = new GameObject("Jet");
+		jet.AddComponent<Unit>().unitData = new UnitData { specification = UnitData.Specifications.Aerial };
+		GameObject tank = new GameObject("Tank");
+		tank.AddComponent<Unit>().unitData = new UnitData { specification = UnitData.Specifications.Ground };
+		threat.UpdateData(new ProjectileData { sender = jet, damage = 30 });
+		Object.DestroyImmediate(jet);
+		threat.UpdateData(new ProjectileData { sender = tank, damage = 10 });
+		Assert.Equal(10, threat.totalDamage);
+		Assert.Equal(0, threat.aerial);
+		Assert.Equal(1, threat.ground);
+		Assert.Same(tank, threat.mostAnnoyingTarget.attacker);
+	}
+
+	[Fact]
 	public void TestModePlaysEachMissionWithAnAiMonsterAndLogsItsResult()
 	{
 		// A test run is asked for on the menu: the generator makes each mission in turn.
@@ -438,6 +455,10 @@ public class MissionTests
 		Assert.DoesNotContain("Mission31", GameData.unlockedManMissions);
 		UnlockManager.Unlock("Kong");
 		Assert.DoesNotContain("Kong", GameData.unlockedMonsters);
+		MissionManager.GetMissionProgress(2).manPerfectScore = true;
+		Assert.False(UnlockManager.CheckMissionProgress("TimeBeaten", "Man", 2, 2));
+		MissionManager.GetMissionProgress(2).manTimeBeaten = true;
+		Assert.True(UnlockManager.CheckMissionProgress("TimeBeaten", "Man", 2, 2));
 
 		GameData.manOrMonster = "Monster";
 		GameData.mission = 1;
